@@ -1,0 +1,10 @@
+namespace BaseLibrary.Database.FormatConversion
+{
+    /// <summary>
+    /// Converts the Access database at the first path into a SQLite database at the second path.
+    /// </summary>
+    public interface ICyvizaDbFormatConverter
+    {
+        ConversionResult Convert(string accessDbPath, string sqliteDbPath);
+    }
+}
