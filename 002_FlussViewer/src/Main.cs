@@ -396,7 +396,7 @@ namespace FlussViewer
             try
             {
                 projectManager = ProjectManagerFactory.Create(projectDbPath);
-                project = projectManager.OpenProjectUnsafe<FlussProjectSettings>(projectDbPath, LisyProjectType.FlussProject,
+                project = projectManager.OpenProjectUnsafe<FlussProjectSettings>(projectDbPath, LisyProjectType.River,
                     DependencyDatabases.None);
 
                 // Load calculation results

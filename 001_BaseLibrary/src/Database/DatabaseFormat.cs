@@ -6,6 +6,8 @@ namespace BaseLibrary.Database
     public enum DatabaseFormat
     {
         ACCESS,
-        SQLITEV3
+        SQLITEV3,
+        ACCESS2000 = ACCESS,
+        MDBV97 = ACCESS
     }
 }

@@ -5,12 +5,13 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
-using DialogResources = BaseLibrary.DialogResources.SendProjectToSupportDialog;
 using BaseLibrary.Database;
 using BaseLibrary.Extensions;
 
 namespace BaseLibrary.Dialogs
 {
+    using DialogResources = BaseLibrary.DialogResources.SendProjectToSupportDialog;
+
     internal partial class SendProjectToSupportDialog : Form
     {
         public bool SendProjectDb { get { return checkBoxProjectDb.Checked; } }

@@ -55,7 +55,7 @@ namespace BaseLibrary.ProjectClasses
             {
                 AccessToSQLiteConverter converter = new AccessToSQLiteConverter();
                 ConversionResult conversionResult = converter.Convert(accessDbPath, sqliteDbPath);
-                if (conversionResult != ConversionResult.OK)
+                if (conversionResult != ConversionResult.Succeeded)
                 {
                     // Only Failed calls the handler; any other non-OK result simply returns false.
                     if (conversionResult == ConversionResult.Failed &&

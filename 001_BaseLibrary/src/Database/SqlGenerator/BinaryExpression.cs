@@ -2,6 +2,7 @@ namespace BaseLibrary.Database.SqlGenerator
 {
     /// <summary>
     /// Base for expressions that combine two operands.
+    /// Adds nothing to Expression; it groups two-operand expressions such as Join.
     /// </summary>
     public abstract class BinaryExpression : Expression
     {

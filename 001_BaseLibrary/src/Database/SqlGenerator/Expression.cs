@@ -7,13 +7,19 @@ namespace BaseLibrary.Database.SqlGenerator
     /// Every instance takes a sequence number from a shared static counter; Table uses it to make
     /// default aliases distinct. The increment is not synchronized across threads.
     /// </summary>
-    public abstract class Expression
+    public abstract class Expression : IJoinable
     {
         protected static int idCounter;
         protected int id;
         protected static int GetNextId() { return idCounter++; }
 
-        public abstract string Evaluate();
+        /// <summary>
+        /// SelectQuery treats this empty default as "*" when it is used as the select list.
+        /// </summary>
+        public virtual string Evaluate()
+        {
+            return "";
+        }
 
         protected Expression()
         {

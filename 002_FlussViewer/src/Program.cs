@@ -1,0 +1,19 @@
+using System;
+using System.Windows.Forms;
+
+using BaseLibrary.Misc;
+
+namespace FlussViewer
+{
+    static class Program
+    {
+        [STAThread]
+        static void Main()
+        {
+            ProgramInformation.ProgramName = "FlussViewer";
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            Application.Run(new Main());
+        }
+    }
+}
