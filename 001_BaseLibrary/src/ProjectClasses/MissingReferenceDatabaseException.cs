@@ -5,10 +5,9 @@ namespace BaseLibrary.ProjectClasses
         public string MissingReferenceDatabasePath { get; private set; }
 
         /// <summary>
-        /// The message is the raw resource text; its "{0}" placeholder is not filled in here, the
-        /// path is kept separately.
+        /// The path fills the "{0}" placeholder of the resource message and is kept separately.
         /// </summary>
-        public MissingReferenceDatabaseException(string refDbPath) : base(ExceptionResource.MISSING_REFDB_EXCEPTION_MESSAGE)
+        public MissingReferenceDatabaseException(string refDbPath) : base(string.Format(ExceptionResource.MISSING_REFDB_EXCEPTION_MESSAGE, refDbPath))
         {
             // Null is stored as an empty string, so readers of the path never see null.
             if (string.IsNullOrEmpty(refDbPath))
