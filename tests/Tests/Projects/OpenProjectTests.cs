@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BaseLibrary.Database;
+using BaseLibrary.Dialogs;
 using BaseLibrary.GlobalEnums;
 using BaseLibrary.Misc;
 using BaseLibrary.ProjectClasses;
@@ -85,13 +86,13 @@ namespace Tests.Projects
                 var error = Assert.Throws<MissingReferenceDatabaseException>(() => manager.OpenProjectUnsafe<SewerProjectSettings>(path, LisyProjectType.Sewage, DependencyDatabases.ReferenceDatabase));
                 Assert.Equal($"Referenzdatenbank \"{missingRef}\" nicht gefunden.", error.Message);
                 Assert.StartsWith("Die Referenzdatenbank des Projekts wurde nicht gefunden.", w.Messages[0]);
-                Assert.Equal("Referenzdatenbank", w.Messages[1]);
+                Assert.Equal("Referenzdatenbank festlegen", w.Messages[1]);
             }
 
             ProjectFiles.NewReferenceDb(dir, "WegRef.mdbs");
             Func<Form, bool> chooseAddressDb = form =>
             {
-                if (form.Text == "Nachbarschaftsdatenbank")
+                if (form is AddressDatabaseDialog)
                 {
                     form.Controls.Find("vtbExistingAdrDbPath", true)[0].Text = chosenAdr;
                     form.DialogResult = DialogResult.OK;
