@@ -3,6 +3,8 @@ using System.Windows.Forms;
 
 using BaseLibrary.Misc;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace FlussViewer
 {
     static class Program
