@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,7 +15,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>FlussViewer's jobs F1 to F9, one test each, through the real Main form.</summary>
+    /// <summary>
+    /// FlussViewer's jobs F1 to F9, one test each, through the real Main form; then the rules and
+    /// error paths they rest on.
+    /// </summary>
     public class FlussViewerTests
     {
         [Fact]
@@ -244,6 +248,72 @@ namespace Tests
 
                 Assert.False(main.Form.Visible);
                 Assert.False(File.Exists(Path.ChangeExtension(project, ".ldbs")));
+            }
+        }
+
+        [Fact]
+        public void AProjectWithoutResultsIsReportedAndLeavesTheControlsDisabled()
+        {
+            using (var main = new MainWindow())
+            {
+                Assert.Equal(new[] { TextResource.OPEN_PROJECT_TITLE, TextResource.NO_CALCULATION_RESULTS },
+                    main.Open(FlussProject.Create(withResults: false)));
+
+                Assert.Empty(main.Get<ComboBox>("comboBoxTimeStepStart").Items);
+                Assert.False(main.Get<GroupBox>("groupBoxCalcSettings").Enabled);
+                Assert.False(main.Get<Button>("buttonAnimate").Enabled);
+            }
+        }
+
+        [Fact]
+        public void HeightListsSplitAtEachSeparatorAndOneBadEntryRejectsTheList()
+        {
+            using (var main = new MainWindow())
+            {
+                var nfi = CultureInfo.InvariantCulture.NumberFormat;
+                Assert.Equal(new[] { 1f, 2.5f, 3f, 4f }, (float[])main.Call("ParseHeightValues", " 1;;2.5 / 3|4 ", nfi));
+                Assert.Null(main.Call("ParseHeightValues", "1 / x", nfi));
+                Assert.Null(main.Call("ParseHeightValues", " / ", nfi));
+                Assert.Null(main.Call("ParseHeightValues", "  ", nfi));
+            }
+        }
+
+        [Fact]
+        public void AnimateRefusesMinNotBelowMaxAndABadHeightListAndWritesNothing()
+        {
+            string project = FlussProject.Create();
+            string settingsFile = Path.Combine(Path.GetDirectoryName(project), "river_fluss_viewer_settings");
+            using (var main = new MainWindow())
+            {
+                main.Open(project);
+                main.Enter("textBoxMinLimit", "2");
+                main.Enter("textBoxMaxLimit", "2");
+                Assert.Equal(new[] { TextResource.MIN_MAX_LIMIT_VALUES_ERROR }, main.Click("buttonAnimate"));
+
+                main.Get<RadioButton>("radioButtonHeightValues").Checked = true;
+                main.Get<Control>("vtbHeightValues").Text = "1 / x";
+                Assert.Equal(new[] { TextResource.HEIGHT_VALUES_ERROR }, main.Click("buttonAnimate"));
+
+                Assert.False(File.Exists(settingsFile));
+                Assert.True(main.Form.Visible);
+            }
+        }
+
+        [Fact]
+        public void ASettingsFileThatCannotBeReadLeavesTheDefaults()
+        {
+            string project = FlussProject.Create();
+            // A colour component above 255 spoils the whole file, also the lines before it.
+            File.WriteAllText(Path.Combine(Path.GetDirectoryName(project), "river_fluss_viewer_settings"),
+                "CalculationValue:1\r\nTimeStepStart:2\r\nColorStart:300 0 0\r\nZFactor:2.000\r\n", Encoding.Unicode);
+            using (var main = new MainWindow())
+            {
+                Assert.Equal(new[] { TextResource.OPEN_PROJECT_TITLE }, main.Open(project));
+
+                Assert.Equal(0, main.Get<ComboBox>("comboBoxCalcValue").SelectedIndex);
+                Assert.Equal(0, main.Get<ComboBox>("comboBoxTimeStepStart").SelectedIndex);
+                Assert.Equal(Color.DeepSkyBlue.ToArgb(), main.Get<Button>("buttonStartColor").BackColor.ToArgb());
+                Assert.Equal("1,0", main.Get<Control>("ntbZFactor").Text);
             }
         }
 
