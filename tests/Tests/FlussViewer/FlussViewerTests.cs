@@ -96,6 +96,7 @@ namespace Tests
 
                 var start = main.Get<ComboBox>("comboBoxTimeStepStart");
                 var end = main.Get<ComboBox>("comboBoxTimeStepEnd");
+                end.SelectedIndex = 0;
                 start.SelectedIndex = 2;
                 Assert.Equal(2, end.SelectedIndex);
                 end.SelectedIndex = 1;
