@@ -131,7 +131,7 @@ namespace Tests
             {
                 main.Open(FlussProject.Create());
                 // The progress dialog closes itself when the results are loaded; any other window is an error.
-                Assert.Empty(main.Click("buttonCalcLimitValues", form => form is ProgressDialog || Close(form)));
+                Assert.Empty(main.Click("buttonCalcLimitValues", form => { if (form is ProgressDialog) return false; form.Close(); return true; }));
 
                 // Water depth over steps 1 to 3; the dry point's 0 does not count.
                 Assert.Equal("0,500", main.Get<TextBox>("textBoxMinLimit").Text);
@@ -316,12 +316,6 @@ namespace Tests
                 Assert.Equal(Color.DeepSkyBlue.ToArgb(), main.Get<Button>("buttonStartColor").BackColor.ToArgb());
                 Assert.Equal("1,0", main.Get<Control>("ntbZFactor").Text);
             }
-        }
-
-        private static bool Close(Form form)
-        {
-            form.Close();
-            return false;
         }
     }
 }
