@@ -2,8 +2,11 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using BaseLibrary.Database;
+using BaseLibrary;
 using BaseLibrary.Dialogs;
+using BaseLibrary.Misc;
 using BaseLibrary.Support;
+using Microsoft.Win32;
 using Xunit;
 using static Tests.Support.SupportFiles;
 
@@ -100,6 +103,91 @@ namespace Tests.Support
                 Assert.StartsWith(string.Format(SupportResource.SEND_MAIL_TO_SUPPORT_ERROR, ""), windows.Messages[windows.Messages.Count - 1]);
             }
             Assert.Equal("schon da", File.ReadAllText(Path.Combine(desktop, "Kanalnetz.zip")));
+        }
+
+        [Fact]
+        public void FileTransferManagerUploadsTheProjectAndRemoteSupportStarts()
+        {
+            using (BaseComponents().Set("VersionExtended", "8.0.1"))
+            using (new ProgramInformationOverride("FlussViewer", "Fluss Viewer", "1.2"))
+            {
+                var remoteSupport = new TeamViewerClient();
+                Assert.True(remoteSupport.IsSupportToolInstalled());
+                remoteSupport.StartSupportTool();
+
+                using (new ModalWindows(Answer("buttonFTM")))
+                {
+                    new ProjectSender().SendProjectToSupport(NewProject());
+                }
+            }
+
+            Assert.Equal(new[] { "Caller: Fluss Viewer 1.2", "Source: " }, WaitForLines(Path.Combine(Outbox, "Kanalnetz.zip.txt"), 2));
+            string zip = Path.Combine(Outbox, "Kanalnetz.zip");
+            Assert.Equal(new[] { "CyvizaVersionInfo.txt", "Kanalnetz.rdbs" }, ZipEntries(zip));
+            Assert.Equal("Basiskomponenten: 8.0.1", ZipText(zip, "CyvizaVersionInfo.txt").Trim());
+        }
+
+        [Fact]
+        public void ToolsNeedTheBaseComponentsAndPassQuotedArguments()
+        {
+            var transfer = new FileTransferManagerClient();
+            Assert.False(transfer.IsSupportToolInstalled() || new TeamViewerClient().IsSupportToolInstalled());
+            Assert.Equal(TextResource.COULD_NOT_FIND_BASE_COMPONENT_DIR, Assert.Throws<Exception>(() => transfer.StartSupportTool()).Message);
+            using (BaseComponents(dir))
+            {
+                Assert.Equal(SupportResource.COULD_NOT_FIND_TEAMVIEWER_EXE, Assert.Throws<Exception>(() => new TeamViewerClient().StartSupportTool()).Message);
+                Assert.Equal(SupportResource.COULD_NOT_FIND_FTM_EXE, Assert.Throws<Exception>(() => transfer.UploadFile("x", "y")).Message);
+            }
+
+            string report = Path.Combine(dir, "Bericht 1.txt");
+            File.WriteAllText(report, "Bericht");
+            using (BaseComponents())
+            {
+                transfer.UploadFile(report, "Hykas \"2D\"", @"C:\Projekte\");
+            }
+            Assert.Equal(new[] { "Caller: Hykas \"2D\"", @"Source: C:\Projekte\" }, WaitForLines(Path.Combine(Outbox, "Bericht 1.txt.txt"), 2));
+            Assert.Equal("Bericht", File.ReadAllText(Path.Combine(Outbox, "Bericht 1.txt")));
+        }
+
+        [Fact]
+        public void MethodDialogRecommendsByZipSizeAndOffersOnlyInstalledTools()
+        {
+            string project = NewProject();
+            var drawing = new byte[120000];
+            new Random(1).NextBytes(drawing);
+            File.WriteAllBytes(Path.Combine(dir, "Kanalnetz.dwg"), drawing);
+            string outlook = Path.Combine(dir, "OUTLOOK.EXE");
+            File.WriteAllText(outlook, "");
+            string[] texts = null;
+            using (new TestKey(Registry.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\OUTLOOK.EXE").Set("", outlook))
+            using (BaseComponents())
+            {
+                using (var dialog = new ChooseSendProjectMethodDialog(15.0, ProjectSendMethod.Mail))
+                    Assert.EndsWith("(empfohlen)", Control(dialog, "buttonEMail").Text);
+
+                // Above the mail limit the file transfer is recommended; cancelling keeps the zip.
+                var parameters = new ProjectSenderParameters { MailSizeLimitMB = 0 };
+                using (new ModalWindows(form =>
+                {
+                    if (form.Name == "ChooseSendProjectMethodDialog")
+                        texts = new[] { Control(form, "buttonEMail").Text, Control(form, "buttonFTM").Text };
+                    return Answer("buttonCancel")(form);
+                }))
+                {
+                    new ProjectSender().SendProjectToSupport(project, parameters);
+                }
+            }
+            Assert.Equal(new[] { "Per E-Mail senden", "Per Dateitransfer-Manager hochladen (empfohlen)" }, texts);
+            Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "Kanalnetz.zip")));
+
+            // Without Outlook and the file transfer tool nothing is recommended; both are off.
+            using (var dialog = new ChooseSendProjectMethodDialog(1.25, ProjectSendMethod.Mail))
+            {
+                Assert.StartsWith($"Das gepackte Projekt ist {1.25} MB groß.", Control(dialog, "labelDescription").Text);
+                Assert.Equal("Per E-Mail senden (Outlook nicht installiert)", Control(dialog, "buttonEMail").Text);
+                Assert.Equal("Per Dateitransfer-Manager hochladen (Dateitransfer-Manager nicht installiert)", Control(dialog, "buttonFTM").Text);
+                Assert.False(Control(dialog, "buttonEMail").Enabled || Control(dialog, "buttonFTM").Enabled);
+            }
         }
     }
 }
