@@ -37,12 +37,16 @@ namespace Tests.Support
             root.CreateSubKey(path).Dispose();
         }
 
+        /// <summary>Sets a value; null deletes it.</summary>
         public TestKey Set(string name, object value)
         {
             Watch(name);
             using (RegistryKey key = root.OpenSubKey(path, true))
             {
-                key.SetValue(name, value);
+                if (value == null)
+                    key.DeleteValue(name, false);
+                else
+                    key.SetValue(name, value);
             }
             return this;
         }
