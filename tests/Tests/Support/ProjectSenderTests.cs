@@ -131,8 +131,11 @@ namespace Tests.Support
         public void ToolsNeedTheBaseComponentsAndPassQuotedArguments()
         {
             var transfer = new FileTransferManagerClient();
-            Assert.False(transfer.IsSupportToolInstalled() || new TeamViewerClient().IsSupportToolInstalled());
-            Assert.Equal(TextResource.COULD_NOT_FIND_BASE_COMPONENT_DIR, Assert.Throws<Exception>(() => transfer.StartSupportTool()).Message);
+            using (NoBaseComponents())
+            {
+                Assert.False(transfer.IsSupportToolInstalled() || new TeamViewerClient().IsSupportToolInstalled());
+                Assert.Equal(TextResource.COULD_NOT_FIND_BASE_COMPONENT_DIR, Assert.Throws<Exception>(() => transfer.StartSupportTool()).Message);
+            }
             using (BaseComponents(dir))
             {
                 Assert.Equal(SupportResource.COULD_NOT_FIND_TEAMVIEWER_EXE, Assert.Throws<Exception>(() => new TeamViewerClient().StartSupportTool()).Message);
@@ -181,6 +184,7 @@ namespace Tests.Support
             Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "Kanalnetz.zip")));
 
             // Without Outlook and the file transfer tool nothing is recommended; both are off.
+            using (NoBaseComponents())
             using (var dialog = new ChooseSendProjectMethodDialog(1.25, ProjectSendMethod.Mail))
             {
                 Assert.StartsWith($"Das gepackte Projekt ist {1.25} MB groß.", Control(dialog, "labelDescription").Text);

@@ -99,6 +99,12 @@ namespace Tests.Support
             return new TestKey(Registry.LocalMachine, @"SOFTWARE\Cyviza\Cyviza Basiskomponenten").Set("Programm", folder ?? StandIns);
         }
 
+        /// <summary>Hides a base component folder that a run by hand may have left registered.</summary>
+        public static TestKey NoBaseComponents()
+        {
+            return new TestKey(Registry.LocalMachine, @"SOFTWARE\Cyviza\Cyviza Basiskomponenten").Set("Programm", null);
+        }
+
         /// <summary>Registers a program as the library looks it up (HKLM Software\Cyviza\Cyviza name).</summary>
         public static TestKey Program(string name, string directory, string exeName)
         {
