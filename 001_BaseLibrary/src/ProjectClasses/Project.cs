@@ -457,9 +457,10 @@ namespace BaseLibrary.ProjectClasses
 
         internal static bool IsProgramFilesPath(string dbPath, out string errorMessage)
         {
-            // The match is a case-insensitive prefix test; a null or empty path never matches.
+            // The match is a case-insensitive prefix test; a null or empty path never matches, nor
+            // does a folder the system does not have (GetFolderPath gives "" for it).
             Func<Environment.SpecialFolder, bool> IsContainedInProgFilesFolder = folder =>
-                (!string.IsNullOrEmpty(dbPath) &&
+                (!string.IsNullOrEmpty(dbPath) && Environment.GetFolderPath(folder) != "" &&
                  dbPath.StartsWith(Environment.GetFolderPath(folder), StringComparison.CurrentCultureIgnoreCase));
 
             errorMessage = "";

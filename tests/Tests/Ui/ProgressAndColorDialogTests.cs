@@ -1,0 +1,74 @@
+using System;
+using System.ComponentModel;
+using System.Threading;
+using System.Windows.Forms;
+using BaseLibrary.Dialogs;
+using BaseLibrary.Drawing;
+using Xunit;
+
+namespace Tests.Ui
+{
+    public class ProgressAndColorDialogTests
+    {
+        [Fact]
+        public void ProgressDialogRunsCallbackToItsEndAndClampsProgress()
+        {
+            object sender = null;
+            var dialog = new ProgressDialog("Berechnung", true, (s, e) =>
+            {
+                sender = s;
+                ((BackgroundWorker)s).ReportProgress(40);
+                ((BackgroundWorker)s).ReportProgress(250);
+            });
+            using (new ModalWindows(form => true))
+            {
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+            }
+            Assert.IsType<BackgroundWorker>(sender);
+            Assert.Equal(100, Ui.Find<ProgressBar>(dialog, "progressBar").Value);
+            Assert.False(dialog.OperationCancelled);
+            Assert.False(dialog.ExceptionOccured);
+        }
+
+        [Fact]
+        public void ProgressDialogReportsCancellationAndHandsExceptionsToItsHandler()
+        {
+            var cancelled = new ProgressDialog("Berechnung", true, (s, e) =>
+            {
+                var worker = (BackgroundWorker)s;
+                while (!worker.CancellationPending)
+                {
+                    Thread.Sleep(10);
+                }
+                e.Cancel = true;
+            });
+            using (new ModalWindows(form => { Ui.Click(form, "buttonCancel"); return true; }))
+            {
+                Assert.Equal(DialogResult.Cancel, cancelled.ShowDialog());
+            }
+            Assert.True(cancelled.OperationCancelled);
+
+            Exception handled = null;
+            var failing = new ProgressDialog("Laden", () => { throw new InvalidOperationException("kaputt"); });
+            failing.SetExceptionHandler(ex => handled = ex);
+            using (new ModalWindows(form => true))
+            {
+                failing.ShowDialog();
+            }
+            Assert.True(failing.ExceptionOccured);
+            Assert.Equal("kaputt", handled.Message);
+        }
+
+        [Fact]
+        public void AciColorDialogReturnsTheColourItWasOpenedWithWhenConfirmed()
+        {
+            AciColor initial = new AciColorManager().GetAciColor(30);
+            var dialog = new AciColorDialog(initial);
+            using (new ModalWindows(form => { Ui.Click(form, "buttonOK"); return true; }))
+            {
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+            }
+            Assert.Equal(initial, dialog.GetSelectedColor());
+        }
+    }
+}
