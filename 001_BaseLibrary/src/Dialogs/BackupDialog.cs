@@ -288,7 +288,10 @@ namespace BaseLibrary.Dialogs
                 }
 
                 MessageBox.Show(resourceManager.GetString("BACKUP_SUCCESS"), ProgramInformation.ProgramInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                Close();
+                // This runs on the progress dialog's worker, and a Close() from here is dropped
+                // (Mono) while the progress dialog keeps this one disabled; the result set on
+                // the UI thread ends the dialog once the progress dialog is gone.
+                BeginInvoke((Action)(() => DialogResult = DialogResult.Cancel));
             }
             catch (Exception ex)
             {
