@@ -24,9 +24,9 @@ namespace BaseLibrary.Misc
                     throw new Exception("Cannot build ApplicationDataPath since ProgramInformation.ProgramName is null or empty!");
                 }
 
-                // Result ends with a backslash, such as %APPDATA%\Cyviza\<ProgramName>\. The
+                // Result ends with a separator, such as %APPDATA%\Cyviza\<ProgramName>\. The
                 // folder is created on every access if it is missing.
-                string applicationDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + $"\\{CompanyInformation.CompanyName}\\{ProgramInformation.ProgramName}\\";
+                string applicationDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), CompanyInformation.CompanyName, ProgramInformation.ProgramName) + Path.DirectorySeparatorChar;
 
                 if (!Directory.Exists(applicationDataPath))
                 {
@@ -46,7 +46,7 @@ namespace BaseLibrary.Misc
             {
                 // Depends on ApplicationDataPath, so it throws the same way when ProgramName is
                 // empty.
-                string path = Path.Combine(ApplicationDataPath, @"FormSettings\");
+                string path = Path.Combine(ApplicationDataPath, "FormSettings") + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BaseLibrary.Database;
 using BaseLibrary.Dialogs;
-using BaseLibrary.GlobalEnums;
 using BaseLibrary.ProjectClasses;
 using Xunit;
 
@@ -44,7 +43,7 @@ namespace Tests.Ui
         public void BacksUpTheProjectWithItsDatabasesIntoAZip()
         {
             string dir = TestFiles.NewDirectory(), target = TestFiles.NewDirectory();
-            using (Project project = new SQLiteProjectManager().OpenProjectUnsafe<WaterProjectSettings>(Ui.NewProject(dir), LisyProjectType.Water, DependencyDatabases.ReferenceAndAddressDatabase))
+            using (Project project = Ui.Open(Ui.NewProject(dir)))
             using (var w = Backup(target, form => Ui.Find<CheckBox>(form, "checkBoxZipFiles").Checked = true))
             {
                 new BackupDialog(project).ShowDialog();
@@ -80,7 +79,7 @@ namespace Tests.Ui
                 states.Add(yes.Checked);
                 Ui.Find<CheckBox>(form, "checkBoxLTS").Checked = true;
             };
-            using (Project project = new SQLiteProjectManager().OpenProjectUnsafe<WaterProjectSettings>(projectPath, LisyProjectType.Water, DependencyDatabases.ReferenceAndAddressDatabase))
+            using (Project project = Ui.Open(projectPath))
             using (var w = Backup(target, choose))
             {
                 new BackupDialog(project).ShowDialog();

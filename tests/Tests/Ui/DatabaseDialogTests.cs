@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using BaseLibrary.Database;
 using BaseLibrary.Dialogs;
 using BaseLibrary.Misc;
 using Xunit;
@@ -109,6 +110,24 @@ namespace Tests.Ui
                 Assert.Equal(new[] { "", "", Path.Combine(dir, "NetRef.mdbs") }, texts);
                 Assert.Equal(Path.Combine(dir, "NetRef.mdbs"), dialog.RefDbPath);
             }
+        }
+
+        [Fact]
+        public void ChoosesTheProjectDatabaseFormatOrKeepsTheDefaultOnCancel()
+        {
+            var dialog = new ChooseProjectDatabaseFormat();
+            using (new ModalWindows(form => { Ui.Click(form, "buttonSQLite"); return true; }))
+            {
+                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+            }
+            Assert.Equal(DatabaseFormat.SQLITEV3, dialog.GetSelectedDatabaseFormat());
+
+            var cancelled = new ChooseProjectDatabaseFormat(DatabaseFormat.SQLITEV3);
+            using (new ModalWindows(form => { Ui.Click(form, "buttonCancel"); return true; }))
+            {
+                Assert.Equal(DialogResult.Cancel, cancelled.ShowDialog());
+            }
+            Assert.Equal(DatabaseFormat.SQLITEV3, cancelled.GetSelectedDatabaseFormat());
         }
     }
 }

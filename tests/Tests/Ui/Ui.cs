@@ -2,6 +2,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BaseLibrary.Database;
+using BaseLibrary.GlobalEnums;
+using BaseLibrary.ProjectClasses;
 
 namespace Tests.Ui
 {
@@ -41,6 +43,12 @@ namespace Tests.Ui
                 "CREATE TABLE tabParaHydraulik (LetztesEntwäss TEXT)",
                 "INSERT INTO tabParaHydraulik VALUES ('Süd')");
             return project;
+        }
+
+        /// <summary>Opens the project the way a program does, with both linked databases.</summary>
+        public static Project Open(string project)
+        {
+            return new SQLiteProjectManager().OpenProjectUnsafe<WaterProjectSettings>(project, LisyProjectType.Water, DependencyDatabases.ReferenceAndAddressDatabase);
         }
 
         private static void Execute(string path, params string[] statements)
