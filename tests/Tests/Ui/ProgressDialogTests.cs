@@ -3,12 +3,11 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Forms;
 using BaseLibrary.Dialogs;
-using BaseLibrary.Drawing;
 using Xunit;
 
 namespace Tests.Ui
 {
-    public class ProgressAndColorDialogTests
+    public class ProgressDialogTests
     {
         [Fact]
         public void ProgressDialogRunsCallbackToItsEndAndClampsProgress()
@@ -57,18 +56,6 @@ namespace Tests.Ui
             }
             Assert.True(failing.ExceptionOccured);
             Assert.Equal("kaputt", handled.Message);
-        }
-
-        [Fact]
-        public void AciColorDialogReturnsTheColourItWasOpenedWithWhenConfirmed()
-        {
-            AciColor initial = new AciColorManager().GetAciColor(30);
-            var dialog = new AciColorDialog(initial);
-            using (new ModalWindows(form => { Ui.Click(form, "buttonOK"); return true; }))
-            {
-                Assert.Equal(DialogResult.OK, dialog.ShowDialog());
-            }
-            Assert.Equal(initial, dialog.GetSelectedColor());
         }
     }
 }
