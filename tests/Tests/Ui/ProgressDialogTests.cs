@@ -9,6 +9,19 @@ namespace Tests.Ui
 {
     public class ProgressDialogTests
     {
+        /// <summary>Leaves the progress dialog to end by itself and closes any other window.</summary>
+        private static ModalWindows OthersClosed()
+        {
+            return new ModalWindows(form =>
+            {
+                if (!(form is ProgressDialog))
+                {
+                    form.Close();
+                }
+                return true;
+            });
+        }
+
         [Fact]
         public void ProgressDialogRunsCallbackToItsEndAndClampsProgress()
         {
@@ -19,7 +32,7 @@ namespace Tests.Ui
                 ((BackgroundWorker)s).ReportProgress(40);
                 ((BackgroundWorker)s).ReportProgress(250);
             });
-            using (new ModalWindows(form => true))
+            using (OthersClosed())
             {
                 Assert.Equal(DialogResult.OK, dialog.ShowDialog());
             }
@@ -50,7 +63,7 @@ namespace Tests.Ui
             Exception handled = null;
             var failing = new ProgressDialog("Laden", () => { throw new InvalidOperationException("kaputt"); });
             failing.SetExceptionHandler(ex => handled = ex);
-            using (new ModalWindows(form => true))
+            using (OthersClosed())
             {
                 failing.ShowDialog();
             }
