@@ -40,7 +40,7 @@ namespace BaseLibrary.ArcGIS
 			if (string.IsNullOrWhiteSpace(installDir)) {
 				return null;
 			}
-			return Path.Combine(installDir, @"bin\ArcGISPro.exe");
+			return Path.Combine(installDir, "bin", "ArcGISPro.exe");
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace BaseLibrary.ArcGIS
 		public string GetDefaultAddInDirectory()
 		{
 			// Under the user's Documents folder. Configurations use a subfolder of it too.
-			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), @"ArcGIS\AddIns\ArcGISPro");
+			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ArcGIS", "AddIns", "ArcGISPro");
 		}
 
 		public string[] GetUserDefinedAddInDirectories()

@@ -58,7 +58,7 @@ namespace BaseLibrary.ArcGIS
 
 		private string GetAddInTargetDirectory()
 		{
-			return Path.Combine(new ArcGISPro().GetDefaultAddInDirectory(), string.Format(@"{0}\{1}", companyName, programName));
+			return Path.Combine(new ArcGISPro().GetDefaultAddInDirectory(), companyName, programName);
 		}
 	}
 

@@ -25,8 +25,8 @@ namespace BaseLibrary.Controls
             }
             set
             {
-                // A null value leaves the current selection unchanged.
-                if (value == null) return;
+                // A null or unlisted value leaves the current selection unchanged.
+                if (value == null || !Items.Contains(value)) return;
                 SelectedItem = value;
             }
         }

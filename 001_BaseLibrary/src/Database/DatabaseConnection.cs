@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.IO;
 
 namespace BaseLibrary.Database
 {
@@ -95,7 +96,11 @@ namespace BaseLibrary.Database
         /// </summary>
         public virtual void Replicate(string replicaName)
         {
-            throw new NotSupportedException();
+            if (Database.Equals(replicaName, StringComparison.CurrentCultureIgnoreCase))
+            {
+                throw new IOException("Can't overwrite database with itself");
+            }
+            File.Copy(Database, replicaName, true);
         }
 
         public int ExecuteCommand(string commandString)

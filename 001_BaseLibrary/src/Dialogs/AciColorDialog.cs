@@ -10,7 +10,7 @@ namespace BaseLibrary.Dialogs
 {
     /// <summary>
     /// Lets the user pick a colour of the ACI palette. The palette is drawn as a grid of 16
-    /// columns; a click selects a colour, a double click confirms it.
+    /// columns; a click selects a colour.
     /// </summary>
     public class AciColorDialog : Form
     {
@@ -71,14 +71,6 @@ namespace BaseLibrary.Dialogs
             }
         }
 
-        private void panelPalette_MouseDoubleClick(object sender, MouseEventArgs e)
-        {
-            if (GetPaletteIndexAt(e.Location) >= 0)
-            {
-                DialogResult = DialogResult.OK;
-            }
-        }
-
         private Panel panelPalette;
         private Panel panelPreview;
         private Label labelSelectedColor;
@@ -101,7 +93,6 @@ namespace BaseLibrary.Dialogs
             this.panelPalette.Name = "panelPalette";
             this.panelPalette.Paint += new System.Windows.Forms.PaintEventHandler(this.panelPalette_Paint);
             this.panelPalette.MouseClick += new System.Windows.Forms.MouseEventHandler(this.panelPalette_MouseClick);
-            this.panelPalette.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.panelPalette_MouseDoubleClick);
             // 
             // panelPreview
             // 

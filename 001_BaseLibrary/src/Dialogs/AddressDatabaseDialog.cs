@@ -207,8 +207,8 @@ namespace BaseLibrary.Dialogs {
 		/// returned, even for a SQLite project.
 		/// </summary>
 		private string GetDefaultAdrDbTemplatePath() {
-			string defaultAccessAdrDbTemplatePath = "system\\LisyAdrL.mdb";
-			string defaultSQLiteAdrDbTemplatePath = "system\\LisyAdrL.mdbs";
+			string defaultAccessAdrDbTemplatePath = Path.Combine("system", "LisyAdrL.mdb");
+			string defaultSQLiteAdrDbTemplatePath = Path.Combine("system", "LisyAdrL.mdbs");
 			var mdbsPath = Path.Combine(Paths.ProgramBasePath, defaultSQLiteAdrDbTemplatePath);
 			var mdbPath = Path.Combine(Paths.ProgramBasePath, defaultAccessAdrDbTemplatePath);
 

@@ -207,8 +207,8 @@ namespace BaseLibrary.Dialogs {
 		/// returned, even for a SQLite project.
 		/// </summary>
 		private string GetDefaultRefDbTemplatePath() {
-			string defaultAccessRefDbTemplatePath = "system\\LisyRefL.mdb";
-			string defaultSQLiteRefDbTemplatePath = "system\\LisyRefL.mdbs";
+			string defaultAccessRefDbTemplatePath = Path.Combine("system", "LisyRefL.mdb");
+			string defaultSQLiteRefDbTemplatePath = Path.Combine("system", "LisyRefL.mdbs");
 			var mdbsPath = Path.Combine(Paths.ProgramBasePath, defaultSQLiteRefDbTemplatePath);
 			var mdbPath = Path.Combine(Paths.ProgramBasePath, defaultAccessRefDbTemplatePath);
 

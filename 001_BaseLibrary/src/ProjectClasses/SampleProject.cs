@@ -20,7 +20,7 @@ namespace BaseLibrary.ProjectClasses
 				throw new Exception(string.Format(ProjectClassesResource.PROGRAM_NOT_INSTALLED_ERROR, programName));
 
 			string sourceDirectory = Path.Combine(programInfo.GetInstallationDirectory(), "Beispiel");
-			string userSampleProjectDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), $"Cyviza\\{programName}\\Beispiel");
+			string userSampleProjectDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Cyviza", programName, "Beispiel");
 
 			DirectoryTools.CopyDirectoryRecursive(sourceDirectory, userSampleProjectDir);
 

@@ -73,6 +73,19 @@ namespace Tests.Data
         }
 
         [Fact]
+        public void AnAccessConnectionCopiesItsDatabaseFileWithoutOpeningIt()
+        {
+            string dir = TestFiles.NewDirectory();
+            string original = Path.Combine(dir, "Netz.mdb"), copy = Path.Combine(dir, "Kopie.mdb");
+            File.WriteAllBytes(original, new byte[] { 0, 1, 2, 3 });
+            using (var db = new AccessDatabaseConnection(original))
+            {
+                db.Replicate(copy);
+            }
+            Assert.Equal(File.ReadAllBytes(original), File.ReadAllBytes(copy));
+        }
+
+        [Fact]
         public void AccessStyleSqlIsAdaptedOutsideStringLiterals()
         {
             using (SQLiteDatabaseConnection db = OpenPoints(TestFiles.NewDirectory()))

@@ -61,13 +61,14 @@ namespace Tests.Support
         {
             string documents = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             string addIns = new ArcGISPro().GetDefaultAddInDirectory();
+            Assert.Equal(Path.Combine(documents, "ArcGIS", "AddIns", "ArcGISPro"), addIns);
             bool addInsExisted = Directory.Exists(addIns);
             string addInFile = Path.Combine(dir, "FlussAddIn.esriAddinX");
             string configFile = Path.Combine(dir, "Fluss.proConfigX");
             File.WriteAllText(addInFile, "Add-In");
             File.WriteAllText(configFile, "Konfiguration");
-            // The program lies in bin below the install folder (a Windows path, taken as one name here).
-            File.WriteAllText(Path.Combine(dir, @"bin\ArcGISPro.exe"), "");
+            Directory.CreateDirectory(Path.Combine(dir, "bin"));
+            File.WriteAllText(Path.Combine(dir, "bin", "ArcGISPro.exe"), "");
             try
             {
                 using (new TestKey(Registry.CurrentUser, @"Software\ESRI\ArcGISPro").Set("InstallDir", dir).Set("Version", "3.1.2"))
@@ -79,6 +80,7 @@ namespace Tests.Support
                     var addIn = new FlussArcGISProAddIn(addInFile);
                     addIn.Register(false);
                     Assert.True(addIn.IsRegistered());
+                    Assert.True(File.Exists(Path.Combine(addIns, "Cyviza", "Fluss", "FlussAddIn.esriAddinX")));
                     Assert.Throws<IOException>(() => addIn.Register(false));
                     addIn.Unregister();
                     Assert.False(addIn.IsRegistered());

@@ -51,12 +51,13 @@ namespace Tests.Support
             }
             try
             {
+                Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Cyviza", "SupportBeispiel", "Beispiel"), copy);
                 Assert.Equal("Projekt", File.ReadAllText(Path.Combine(copy, "Beispiel.rdbs")));
                 Assert.Equal("Plan", File.ReadAllText(Path.Combine(copy, "Karten", "Lageplan.dwg")));
             }
             finally
             {
-                Directory.Delete(copy, true);
+                Directory.Delete(Path.GetDirectoryName(copy), true);
             }
         }
 

@@ -39,7 +39,11 @@ namespace Tests.Support
             {
                 db.Open();
                 db.ExecuteCommand("CREATE TABLE tabParaProjekt (Referenzdatenbank TEXT, Adressdatenbank TEXT)");
-                db.ExecuteCommand($"INSERT INTO tabParaProjekt VALUES ('{refDbPath}', '')");
+                using (var cmd = db.CreateCommand("INSERT INTO tabParaProjekt VALUES (@ref, '')"))
+                {
+                    cmd.Parameters.Add(db.CreateParameter("@ref", refDbPath));
+                    cmd.ExecuteNonQuery();
+                }
             }
             return project;
         }

@@ -41,7 +41,45 @@ namespace Tests.Ui
                 var refDialog = new ReferenceDatabaseDialog(project, refDb);
                 Assert.Equal(DialogResult.OK, Confirm(refDialog));
                 Assert.Equal(refDb, refDialog.RefDbPath);
-                Assert.EndsWith("LisyRefL.mdb", refDialog.RefDbTemplatePath);
+                Assert.Equal(Path.Combine(Paths.ProgramBasePath, "system", "LisyRefL.mdb"), refDialog.RefDbTemplatePath);
+            }
+        }
+
+        [Fact]
+        public void CreatingAMissingReferenceDatabaseCopiesTheSQLiteTemplateOfTheProgramAndLinksTheCopy()
+        {
+            using (new ProgramInformationOverride("UiTests"))
+            {
+                string dir = TestFiles.NewDirectory();
+                string project = Ui.NewProject(dir);
+                string system = Path.Combine(Paths.ProgramBasePath, "system");
+                string template = Path.Combine(system, "LisyRefL.mdbs");
+                string created = Path.Combine(dir, "NeuRef.mdbs");
+                Directory.CreateDirectory(system);
+                File.Move(Path.Combine(dir, "NetRef.mdbs"), template);
+                try
+                {
+                    using (new ModalWindows(form =>
+                    {
+                        if (form is ReferenceDatabaseDialog)
+                        {
+                            Ui.Find<RadioButton>(form, "radioButtonNewRefDb").Checked = true;
+                            Ui.Find<TextBox>(form, "vtbNewRefDbPath").Text = created;
+                            Ui.Click(form, "buttonOK");
+                        }
+                        form.Close();
+                        return true;
+                    }))
+                    using (var opened = Ui.Open(project))
+                    {
+                        Assert.Equal(created, opened.ReferenceDb.Database);
+                    }
+                    Assert.Equal(File.ReadAllBytes(template), File.ReadAllBytes(created));
+                }
+                finally
+                {
+                    File.Delete(template);
+                }
             }
         }
 

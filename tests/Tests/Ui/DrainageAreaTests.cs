@@ -98,5 +98,20 @@ namespace Tests.Ui
                 Assert.Equal(new[] { Global, "Süd" }, changes);
             }
         }
+
+        [Fact]
+        public void ComboBoxKeepsTheGlobalEntryWhenTheLastUsedAreaIsNotListed()
+        {
+            using (Project project = Ui.Open(Ui.NewProject(TestFiles.NewDirectory(), "Süd@@@West")))
+            {
+                var box = new DrainageAreaComboBox();
+                box.ReadDrainageAreas(project);
+                var changes = new List<string>();
+                box.DrainageAreaChanged += (s, e) => changes.Add(e.DrainageArea);
+                box.ReadLastUsedDrainageArea(project);
+                Assert.Equal(Global, box.SelectedDrainageArea);
+                Assert.Empty(changes);
+            }
+        }
     }
 }

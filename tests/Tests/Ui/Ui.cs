@@ -25,9 +25,9 @@ namespace Tests.Ui
 
         /// <summary>
         /// dir/Net.rdbs linked to dir/NetRef.mdbs and dir/NetAdr.mdbs; areas Nord, Süd (and a
-        /// blank one), last calculated area Süd.
+        /// blank one), last calculated area Süd unless another is given.
         /// </summary>
-        public static string NewProject(string dir)
+        public static string NewProject(string dir, string lastArea = "Süd")
         {
             string project = Path.Combine(dir, "Net.rdbs");
             string refDb = Path.Combine(dir, "NetRef.mdbs"), adrDb = Path.Combine(dir, "NetAdr.mdbs");
@@ -35,13 +35,22 @@ namespace Tests.Ui
             Execute(adrDb, "CREATE TABLE tabAdressen (Nr INTEGER)");
             Execute(project,
                 "CREATE TABLE tabParaProjekt (Referenzdatenbank TEXT, Adressdatenbank TEXT)",
-                "INSERT INTO tabParaProjekt VALUES ('" + refDb + "', '" + adrDb + "')",
                 "CREATE TABLE tabWVParaProjekt (Projektbez TEXT)",
                 "INSERT INTO tabWVParaProjekt VALUES ('Netz')",
                 "CREATE TABLE tabHalGeometrie (Entwässerungsgebiet TEXT)",
                 "INSERT INTO tabHalGeometrie VALUES ('Süd'), ('Nord'), ('Süd'), (' '), (NULL)",
-                "CREATE TABLE tabParaHydraulik (LetztesEntwäss TEXT)",
-                "INSERT INTO tabParaHydraulik VALUES ('Süd')");
+                "CREATE TABLE tabParaHydraulik (LetztesEntwäss TEXT)");
+            using (var db = new SQLiteDatabaseConnection(project))
+            {
+                db.Open();
+                using (var cmd = db.CreateCommand("INSERT INTO tabParaProjekt VALUES (@ref, @adr); INSERT INTO tabParaHydraulik VALUES (@area)"))
+                {
+                    cmd.Parameters.Add(db.CreateParameter("@ref", refDb));
+                    cmd.Parameters.Add(db.CreateParameter("@adr", adrDb));
+                    cmd.Parameters.Add(db.CreateParameter("@area", lastArea));
+                    cmd.ExecuteNonQuery();
+                }
+            }
             return project;
         }
 
