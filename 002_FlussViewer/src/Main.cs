@@ -944,10 +944,10 @@ namespace FlussViewer
             // Define regex
             NumberFormatInfo nfi = new NumberFormatInfo();
             nfi.NumberDecimalSeparator = ".";
-            // A float needs digits on both sides of '.' and no sign or exponent, e.g. "12.500"
-            // becomes a float. "15" matches only regInt and becomes an int. A value with a sign
-            // matches neither and is stored as a string.
-            Regex regFloat = new Regex("^\\d+\\.\\d+$");
+            // A float needs digits on both sides of '.', may start with '-' and has no exponent,
+            // e.g. "-12.500" becomes a float. "15" matches only regInt and becomes an int. Any
+            // other value is stored as a string.
+            Regex regFloat = new Regex("^-?\\d+\\.\\d+$");
             Regex regInt = new Regex("^\\d+$");
             Regex regColor = new Regex("^(?<r>\\d+)\\s(?<g>\\d+)\\s(?<b>\\d+)$");
 
