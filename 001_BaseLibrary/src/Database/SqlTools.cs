@@ -280,10 +280,10 @@ namespace BaseLibrary.Database
             }
             // A plain substring test, so a column or table name containing e.g. "JOIN" also makes
             // the query count as unparseable.
-            if ((selectQuery.IndexOf("JOIN", StringComparison.CurrentCultureIgnoreCase) != -1) ||
-                (selectQuery.IndexOf("UNION", StringComparison.CurrentCultureIgnoreCase) != -1) ||
-                (selectQuery.IndexOf("INTERSECT", StringComparison.CurrentCultureIgnoreCase) != -1) ||
-                (selectQuery.IndexOf("EXCEPT", StringComparison.CurrentCultureIgnoreCase) != -1))
+            if ((selectQuery.IndexOf("JOIN", StringComparison.OrdinalIgnoreCase) != -1) ||
+                (selectQuery.IndexOf("UNION", StringComparison.OrdinalIgnoreCase) != -1) ||
+                (selectQuery.IndexOf("INTERSECT", StringComparison.OrdinalIgnoreCase) != -1) ||
+                (selectQuery.IndexOf("EXCEPT", StringComparison.OrdinalIgnoreCase) != -1))
             {
                 return null;
             }

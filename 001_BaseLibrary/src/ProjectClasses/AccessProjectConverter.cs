@@ -71,12 +71,12 @@ namespace BaseLibrary.ProjectClasses
                 string accessDbFilename = Path.GetFileNameWithoutExtension(accessDbPath);
                 // Extension without its dot, e.g. "Bau.rdb" gives "rdb".
                 string extension = Path.GetExtension(accessDbPath).Substring(1);
-                string date = DateTime.Now.ToShortDateString().Replace(".", "_");
+                string date = DateTime.Now.ToShortDateString().Replace(".", "_").Replace("/", "_");
 
                 // Gives "<name>_<ext>_Vor_Konvertierung_<date>.zip" in the project folder, with
-                // the dots of the short date replaced by underscores.
+                // the dots or slashes of the short date replaced by underscores.
                 string zipFilePath = Path.Combine(accessDbDir, string.Format("{0}_{1}_Vor_Konvertierung_{2}.zip", accessDbFilename, extension, date));
-                ProgressDialog dialog = new ProgressDialog(ProjectClassesResource.PROJECT_CONVERSION_ZIP_PROGRESS,
+                using ProgressDialog dialog = new ProgressDialog(ProjectClassesResource.PROJECT_CONVERSION_ZIP_PROGRESS,
                 () =>
                 {
                     // Zipping comes first, so if it throws, nothing is deleted.

@@ -170,7 +170,7 @@ namespace BaseLibrary.ProjectClasses
 							ProgramInformation.ProgramInfo,
 							MessageBoxButtons.OK, MessageBoxIcon.Hand);
 
-			ReferenceDatabaseDialog refDbDialog = new ReferenceDatabaseDialog(projectPath, missingRefDbPath);
+			using ReferenceDatabaseDialog refDbDialog = new ReferenceDatabaseDialog(projectPath, missingRefDbPath);
 			if (refDbDialog.ShowDialog() != DialogResult.OK)
 				return false;
 
@@ -207,7 +207,7 @@ namespace BaseLibrary.ProjectClasses
 							ProgramInformation.ProgramInfo,
 							MessageBoxButtons.OK, MessageBoxIcon.Hand);
 
-			AddressDatabaseDialog adrDbDialog = new AddressDatabaseDialog(projectPath, missingAdrDbPath);
+			using AddressDatabaseDialog adrDbDialog = new AddressDatabaseDialog(projectPath, missingAdrDbPath);
 			if (adrDbDialog.ShowDialog() != DialogResult.OK)
 				return false;
 

@@ -51,7 +51,7 @@ namespace BaseLibrary.Support
 
         public void SendProjectToSupport(string projectDbPath, ProjectSenderParameters parameters)
         {
-            SendProjectToSupportDialog dialog = new SendProjectToSupportDialog(projectDbPath, parameters.PreSelectAdrDb, parameters.PreSelectDWG, parameters.AdditionalFiles);
+            using SendProjectToSupportDialog dialog = new SendProjectToSupportDialog(projectDbPath, parameters.PreSelectAdrDb, parameters.PreSelectDWG, parameters.AdditionalFiles);
             if (dialog.ShowDialog() != DialogResult.OK)
                 return;
 
