@@ -20,8 +20,7 @@ namespace BaseLibrary.ArcGIS
 		}
 
 		/// <summary>
-		/// Compares major, minor and patch as one number. Because digits are weighted by 10, any
-		/// part of 10 or more overlaps the next. Example: 2.10.0 gives 300, the same as 3.0.0.
+		/// Compares major, minor and patch as one number, each part weighted by 1000.
 		/// </summary>
 		public bool IsMinimumVersion(string minVersion)
 		{
@@ -41,7 +40,7 @@ namespace BaseLibrary.ArcGIS
 		}
 
 		/// <summary>
-		/// Turn a version number like { 1, 2, 3 } into { [1] * 100 + [2] * 10 + [3] } = 123.
+		/// Turn a version number like { 1, 2, 3 } into { [1] * 1000000 + [2] * 1000 + [3] } = 1002003.
 		/// </summary>
 		/// <param name="versionNumbers">One of the values returned by ParseVersionNumber().</param>
 		/// <param name="len">If versionNumbers is of size 3 (i.e. { major, minor, patch } == MAJOR_MINOR_PATCH), this must be 3, if versionNumbers is of size 2 (i.e. { major, minor }), this must be 2 (i.e. MAJOR_MINOR).</param>
@@ -50,7 +49,7 @@ namespace BaseLibrary.ArcGIS
 			var exp = len - 1;
 			var comparisonNumber = 0;
 			for (var i = 0; i < len; i++) {
-				comparisonNumber += versionNumbers[i] * (int)Math.Pow(10, exp);
+				comparisonNumber += versionNumbers[i] * (int)Math.Pow(1000, exp);
 				exp--;
 			}
 			return comparisonNumber;

@@ -212,7 +212,7 @@ namespace BaseLibrary.Controls
         /// <returns>The current value as an intergral number.</returns>
         public long GetValueIntegral()
         {
-            return long.Parse(Text);
+            return long.Parse(Text, NumberStyles.Integer | NumberStyles.AllowThousands);
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace BaseLibrary.Controls
             else if (NumberClass == NumberClass.IntegersOnly)
             {
                 Int64 val = 0;
-                success = Int64.TryParse(Text, out val);
+                success = Int64.TryParse(Text, NumberStyles.Integer | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out val);
                 str = string.Format(formatString, val);
             }
 
@@ -354,8 +354,9 @@ namespace BaseLibrary.Controls
             else if (NumberClass == NumberClass.IntegersOnly)
             {
                 long tmp = 0;
-                // long.TryParse rejects any fraction, so "3.0" is invalid even though it is whole.
-                if (!long.TryParse(str, out tmp))
+                // Group separators are admitted as for doubles, but any fraction is rejected, so
+                // "3.0" is invalid even though it is whole.
+                if (!long.TryParse(str, NumberStyles.Integer | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out tmp))
                 {
                     return false;
                 }

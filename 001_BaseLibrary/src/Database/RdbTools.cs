@@ -13,7 +13,8 @@ namespace BaseLibrary.Database
             HydraulicCalculationMethod m = HydraulicCalculationMethod.Stationary;
             // Only the first row of tabParaHydraulik is read. An empty table leaves the result at
             // Stationary.
-            using (DbDataReader r = dbConnection.CreateCommand("SELECT Verfahren FROM tabParaHydraulik;").ExecuteReader())
+            using (DbCommand cmd = dbConnection.CreateCommand("SELECT Verfahren FROM tabParaHydraulik;"))
+            using (DbDataReader r = cmd.ExecuteReader())
             {
                 if (r.Read())
                 {

@@ -117,7 +117,7 @@ namespace BaseLibrary.Dialogs
             backupParams.TargetDirectory = this.validatingTextBoxDir.Text.Trim();
 
             // DoBackup receives backupParams as its object argument and casts it back.
-            ProgressDialog pd = new ProgressDialog(resourceManager.GetString("BACKUP_IN_PROGRESS"), DoBackup, backupParams);
+            using ProgressDialog pd = new ProgressDialog(resourceManager.GetString("BACKUP_IN_PROGRESS"), DoBackup, backupParams);
             pd.ShowDialog();
         }
 

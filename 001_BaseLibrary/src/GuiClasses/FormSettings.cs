@@ -38,11 +38,12 @@ namespace BaseLibrary.GuiClasses
             root.Attributes.Append(nameAttribute);
             doc.AppendChild(root);
 
-            // Add Location
+            // Add Location; a minimized or maximized form stores its normal bounds
+            Rectangle bounds = f.WindowState == FormWindowState.Normal ? f.Bounds : f.RestoreBounds;
             XmlElement x = doc.CreateElement("X", namespaceUri);
-            x.InnerText = f.Location.X.ToString();
+            x.InnerText = bounds.X.ToString();
             XmlElement y = doc.CreateElement("Y", namespaceUri);
-            y.InnerText = f.Location.Y.ToString();
+            y.InnerText = bounds.Y.ToString();
             XmlElement locationElement = doc.CreateElement("Location", namespaceUri);
             locationElement.AppendChild(x);
             locationElement.AppendChild(y);
@@ -50,9 +51,9 @@ namespace BaseLibrary.GuiClasses
 
             // Add Size
             XmlElement w = doc.CreateElement("Width", namespaceUri);
-            w.InnerText = f.Size.Width.ToString();
+            w.InnerText = bounds.Width.ToString();
             XmlElement h = doc.CreateElement("Height", namespaceUri);
-            h.InnerText = f.Size.Height.ToString();
+            h.InnerText = bounds.Height.ToString();
             XmlElement sizeElement = doc.CreateElement("Size", namespaceUri);
             sizeElement.AppendChild(w);
             sizeElement.AppendChild(h);

@@ -111,7 +111,9 @@ namespace BaseLibrary.IO
             }
             try
             {
-                using (FileStream fileStream = new FileStream(filePath, FileMode.Open))
+                // Read only and shared, so pollers reading at the same time neither block each
+                // other nor the owner's delete.
+                using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
                 {
                     using (StreamReader streamReader = new StreamReader(fileStream))
                     {

@@ -51,7 +51,8 @@ namespace BaseLibrary.IO
             }
             catch (Exception ex)
             {
-                CreateZipViaPowerShell(new string[] { directory }, targetZipPath);
+                // The wildcard takes the folder's children, as above.
+                CreateZipViaPowerShell(new string[] { Path.Combine(directory, "*") }, targetZipPath);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace BaseLibrary.Misc
@@ -21,15 +22,16 @@ namespace BaseLibrary.Misc
             ProcessStartInfo procStartInfo = new ProcessStartInfo();
             procStartInfo.FileName = "powershell.exe";
             // The command is placed in a script block inside double quotes, so embedded double
-            // quotes in cmdString end the argument early.
-            procStartInfo.Arguments = $"-Command \"& {{{cmdString}}}\"";
+            // quotes are escaped with a backslash, and backslashes before them are doubled.
+            string escapedCmdString = Regex.Replace(cmdString, @"(\\*)""", @"$1$1\""");
+            procStartInfo.Arguments = $"-Command \"& {{{escapedCmdString}}}\"";
 
             procStartInfo.RedirectStandardOutput = true;
             procStartInfo.RedirectStandardError = true;
             procStartInfo.UseShellExecute = false;
             procStartInfo.CreateNoWindow = true;
 
-            Process process = new Process() { StartInfo = procStartInfo };
+            using Process process = new Process() { StartInfo = procStartInfo };
             process.Start();
             // Stdout is read asynchronously while stderr is read synchronously. Reading both
             // streams blocking, one after the other, could deadlock once the unread pipe's buffer
@@ -59,15 +61,15 @@ namespace BaseLibrary.Misc
 
             ProcessStartInfo procStartInfo = new ProcessStartInfo();
             procStartInfo.FileName = "powershell.exe";
-            // The path is passed unquoted, so a path with spaces is split into several arguments.
-            procStartInfo.Arguments = scriptPath;
+            // The path is passed quoted, so a path with spaces stays one argument.
+            procStartInfo.Arguments = $"-File \"{scriptPath}\"";
 
             procStartInfo.RedirectStandardOutput = true;
             procStartInfo.RedirectStandardError = true;
             procStartInfo.UseShellExecute = false;
             procStartInfo.CreateNoWindow = true;
 
-            Process process = new Process() { StartInfo = procStartInfo };
+            using Process process = new Process() { StartInfo = procStartInfo };
             process.Start();
             Task<string> stdOutTask = process.StandardOutput.ReadToEndAsync();
             string stdErr = process.StandardError.ReadToEnd();

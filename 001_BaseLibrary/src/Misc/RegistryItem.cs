@@ -30,11 +30,14 @@ namespace BaseLibrary.Misc
                 {
                     case RegistryValueKind.String:
                     case RegistryValueKind.ExpandString:
-                    case RegistryValueKind.MultiString:
                         return "";
 
-                    // Binary values also default to the integer 0, not to an empty byte array.
+                    case RegistryValueKind.MultiString:
+                        return new string[0];
+
                     case RegistryValueKind.Binary:
+                        return new byte[0];
+
                     case RegistryValueKind.DWord:
                     case RegistryValueKind.QWord:
                         return 0;

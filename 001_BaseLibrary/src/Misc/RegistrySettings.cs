@@ -253,15 +253,16 @@ namespace BaseLibrary.Misc
 
             using (RegistryKey view = RegistryKey.OpenBaseKey(rootNode, RegistryView.Registry32))
             {
-                // The key is opened but not created here, so it must already exist, normally from
-                // an earlier Read.
-                using (RegistryKey regKey = view.OpenSubKey(path, true))
+                // The key is created when missing, as in Read.
+                using (RegistryKey regKey = view.CreateSubKey(path))
                 {
                     foreach (KeyValuePair<string, object> entry in propertyBag)
                     {
                         // Null entries are skipped because the registry cannot store a null value;
-                        // the value kind is inferred from the runtime type.
-                        if (entry.Value != null)
+                        // the value kind is inferred from the runtime type, and a long stays a QWord.
+                        if (entry.Value is long)
+                            regKey.SetValue(entry.Key, entry.Value, RegistryValueKind.QWord);
+                        else if (entry.Value != null)
                             regKey.SetValue(entry.Key, entry.Value);
                     }
                 }

@@ -116,9 +116,9 @@ namespace BaseLibrary.NameGeneration
                 numRegexGroup += "[0-9]";
             }
 
-            // Requires exactly NumDigits digits between the escaped prefix and postfix, ignoring
-            // case. With "P" and 3 digits, "P012" matches but "P12" and "P0123" do not.
-            var regex = new Regex(string.Format("^{0}(?<number>{1}){2}$", Regex.Escape(this.defaultNameSettings.PrefixText ?? ""), numRegexGroup, Regex.Escape(this.defaultNameSettings.PostfixText ?? "")), RegexOptions.IgnoreCase);
+            // Requires at least NumDigits digits between the escaped prefix and postfix, ignoring
+            // case. With "P" and 3 digits, "P012" and "P1000" match but "P12" does not.
+            var regex = new Regex(string.Format("^{0}(?<number>{1}[0-9]*){2}$", Regex.Escape(this.defaultNameSettings.PrefixText ?? ""), numRegexGroup, Regex.Escape(this.defaultNameSettings.PostfixText ?? "")), RegexOptions.IgnoreCase);
 
             using (DbDataReader reader = this.project.ProjectDb.ExecuteReader(sql))
             {

@@ -87,9 +87,10 @@ namespace BaseLibrary.OfficeTools
                 Process sqliteProcess = Process.Start(new ProcessStartInfo(settings.SQLiteDbViewerPath, $"\"{dbPath}\""));
                 this.activeViewerProcesses.Add(sqliteProcess);
                 // Without this the Exited event is not raised and the process would stay in the
-                // list.
-                sqliteProcess.EnableRaisingEvents = true;
+                // list. The handler comes first, since a viewer that has already ended raises the
+                // event at once.
                 sqliteProcess.Exited += DatabaseViewerProcess_Exited;
+                sqliteProcess.EnableRaisingEvents = true;
 
                 return sqliteProcess;
             }

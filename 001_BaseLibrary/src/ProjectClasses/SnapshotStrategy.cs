@@ -169,11 +169,12 @@ namespace BaseLibrary.ProjectClasses
 		}
 
 		/// <summary>
-		/// The stream is closed but not cleared, so IsSnapshotOwner still reports true afterwards.
+		/// The stream is closed and cleared, so IsSnapshotOwner reports false until the next lock.
 		/// </summary>
 		private void UnlockSnapshotFile()
 		{
 			snapshotStream.Close();
+			snapshotStream = null;
 		}		
 
 		public override void Dispose()

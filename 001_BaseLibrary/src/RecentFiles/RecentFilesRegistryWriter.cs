@@ -20,7 +20,7 @@ namespace BaseLibrary.RecentFiles
         public override void Write()
         {
             // Only as many entries as there are both key names and files are written. With 5 keys
-            // and 3 files, the first 3 are written and keys 4 and 5 keep their old values.
+            // and 3 files, the first 3 are written and the values of keys 4 and 5 are removed.
             int length = Math.Min(registryKeys.Length, recentFiles.Count);
             using (RegistryKey hkcu = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32))
             {
@@ -31,6 +31,10 @@ namespace BaseLibrary.RecentFiles
                     for (int i = 0; i < length; i++)
                     {
                         key.SetValue(registryKeys[i], recentFiles[i], RegistryValueKind.String);
+                    }
+                    for (int i = length; i < registryKeys.Length; i++)
+                    {
+                        key.DeleteValue(registryKeys[i], false);
                     }
                 }
             }

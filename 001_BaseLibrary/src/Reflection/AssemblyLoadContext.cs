@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -16,6 +17,11 @@ namespace BaseLibrary.Reflection
         /// that it existed when the context was created.
         /// </summary>
         private readonly string assemblyDirectory;
+
+        /// <summary>
+        /// Each file is loaded once; a later request for it gets the same assembly.
+        /// </summary>
+        private readonly Dictionary<string, Assembly> loadedAssemblies = new Dictionary<string, Assembly>(StringComparer.OrdinalIgnoreCase);
 
         public AssemblyLoadContext(string assemblyDir)
         {
@@ -52,17 +58,25 @@ namespace BaseLibrary.Reflection
 
         private Assembly LoadAssemblyFromPath(string assemblyFilePath)
         {
-            try
+            lock (loadedAssemblies)
             {
-                // The assembly is loaded from an in-memory copy, so the file is not held open
-                // after loading.
-                byte[] assemblyBytes = File.ReadAllBytes(assemblyFilePath);
-                return Assembly.Load(assemblyBytes);
-            }
-            catch (Exception)
-            {
-                // Any read or load failure is reported the same way as a missing file: null.
-                return null;
+                Assembly assembly;
+                if (loadedAssemblies.TryGetValue(assemblyFilePath, out assembly))
+                {
+                    return assembly;
+                }
+                try
+                {
+                    // The assembly is loaded from an in-memory copy, so the file is not held open
+                    // after loading.
+                    byte[] assemblyBytes = File.ReadAllBytes(assemblyFilePath);
+                    return loadedAssemblies[assemblyFilePath] = Assembly.Load(assemblyBytes);
+                }
+                catch (Exception)
+                {
+                    // Any read or load failure is reported the same way as a missing file: null.
+                    return null;
+                }
             }
         }
 
@@ -135,7 +149,8 @@ namespace BaseLibrary.Reflection
 
         private string NameFromFullName(string fullName)
         {
-            // Everything before the first comma is the simple name.
+            // Everything before the first comma is the simple name; without a comma the whole
+            // name is.
             int seperator = fullName.IndexOf(',');
             if (seperator != -1)
             {
@@ -143,7 +158,7 @@ namespace BaseLibrary.Reflection
             }
             else
             {
-                return null;
+                return fullName;
             }
         }
 

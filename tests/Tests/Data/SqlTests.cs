@@ -52,6 +52,16 @@ namespace Tests.Data
                 }
                 Assert.Equal("SELECT * \nFROM (k AS [k])", new SelectQuery { SelectExpression = new ExpressionList(), FromExpression = new Table("k", "k") }.Evaluate());
                 Assert.Throws<InvalidOperationException>(() => new SelectQuery().Evaluate());
+
+                // A query as a join operand.
+                var knotenNr = new SelectQuery { SelectExpression = new StringExpression("Nr AS KnotenNr"), FromExpression = new Table("Knoten") };
+                var subJoin = new Join();
+                subJoin.JoinInner(knotenNr, new Table("Haltung", "h"));
+                subJoin.JoinOnEq("KnotenNr", "h.Knoten");
+                using (DbResult result = db.Select(new SelectQuery { FromExpression = subJoin }.Evaluate()))
+                {
+                    Assert.Equal(3, result.DataSet.Tables[0].Rows.Count);
+                }
             }
         }
 

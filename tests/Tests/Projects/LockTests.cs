@@ -18,6 +18,11 @@ namespace Tests.Projects
                 Assert.True(crossLock.TryAcquireLock());
                 Assert.Equal(new[] { Environment.MachineName, Process.GetCurrentProcess().Id.ToString() }, File.ReadAllLines(lockFile));
                 Assert.True(crossLock.TryAcquireLock());
+                // Another process polling the lock reads the file meanwhile.
+                using (File.OpenRead(lockFile))
+                {
+                    Assert.True(crossLock.ReleaseLock());
+                }
             }
             Assert.False(File.Exists(lockFile));
         }

@@ -54,7 +54,7 @@ namespace Tests.Projects
             using (Project project = OpenWith("K'003-a", "k'004-A", "K'12-a", "K'0100-a", "K'020-b"))
             {
                 var settings = new DefaultNameSettings { PrefixText = "K'", PostfixText = "-a", Interval = 10 };
-                Assert.Equal("K'014-a", new HaltungNames(project, settings).GetNextName());
+                Assert.Equal("K'110-a", new HaltungNames(project, settings).GetNextName());
 
                 var fresh = new HaltungNames(project, new DefaultNameSettings { PrefixText = "Z", StartValue = 995, Interval = 5, NumDigits = 2 });
                 Assert.Equal("Z995", fresh.GetNextName());

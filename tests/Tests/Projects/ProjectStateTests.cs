@@ -42,6 +42,15 @@ namespace Tests.Projects
                 Assert.True(File.Exists(snapshot));
             }
             Assert.False(File.Exists(snapshot));
+
+            // A deleted snapshot is no longer owned.
+            using (Project project = Open(path))
+            using (var strategy = new SingleProjectSnapshotStrategy(project))
+            {
+                strategy.CreateSnapshot();
+                strategy.DeleteSnapshot();
+                Assert.False(strategy.IsSnapshotOwner());
+            }
         }
 
         [Fact]

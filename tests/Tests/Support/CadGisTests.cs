@@ -22,19 +22,22 @@ namespace Tests.Support
             using (new TestKey(Registry.CurrentUser, profiles).Set("", "Kanal"))
             using (new TestKey(Registry.CurrentUser, profiles + @"\Kanal\General").Set("ACAD", @"C:\acad\support;;C:\Cyviza\Lisp;"))
             using (new TestKey(Registry.CurrentUser, profiles + @"\Kanal\Variables"))
-            using (new TestKey(Registry.CurrentUser, profiles + @"\<<Unbenannt>>"))
+            using (new TestKey(Registry.CurrentUser, profiles + @"\<<Unbenannt>>\General"))
             {
                 // (The registry here keeps key names in lower case.)
                 Assert.Equal(new[] { "<<Unbenannt>>", "Kanal" }, AutoCADConfiguration.GetAllProfiles(acad).OrderBy(p => p), StringComparer.OrdinalIgnoreCase);
                 var config = new AutoCADConfiguration(acad);
                 config.AddSupportFilesPaths(new[] { @"c:\cyviza\lisp", @"C:\Cyviza\Vorlagen" });
-                config.RemoveSupportFilesPaths(new[] { @"C:\ACAD\Support", @"C:\fehlt" });
+                config.RemoveSupportFilesPaths(new[] { @"C:\ACAD\Support", @"c:\acad\support", @"C:\fehlt" });
                 config.AddTrustedPaths(new[] { @"C:\Cyviza\Lisp", " " });
                 config.AddTrustedPaths(new[] { @"C:\Cyviza\Makros" });
                 config.RemoveTrustedPaths(new[] { @"C:\Cyviza\Lisp" });
 
                 Assert.Equal(@"C:\Cyviza\Lisp;C:\Cyviza\Vorlagen;", Registry.GetValue(@"HKEY_CURRENT_USER\" + profiles + @"\Kanal\General", "ACAD", null));
                 Assert.Equal(@"C:\Cyviza\Makros;", Registry.GetValue(@"HKEY_CURRENT_USER\" + profiles + @"\Kanal\Variables", "TRUSTEDPATHS", null));
+                // A profile without support paths starts from an empty list.
+                new AutoCADConfiguration(acad, "<<Unbenannt>>").AddSupportFilesPaths(new[] { @"C:\Cyviza\Lisp" });
+                Assert.Equal(@"C:\Cyviza\Lisp;", Registry.GetValue(@"HKEY_CURRENT_USER\" + profiles + @"\<<Unbenannt>>\General", "ACAD", null));
             }
         }
 
@@ -112,6 +115,7 @@ namespace Tests.Support
             var version = new ArcGISProVersion("3.1.2");
             Assert.True(version.IsMinimumVersion("2.9") && version.IsMinimumVersion("3.1.2") && !version.IsMinimumVersion("3.2"));
             Assert.True(version.IsVersion("3.1.*") && !version.IsVersion("3.1"));
+            Assert.False(new ArcGISProVersion("2.10.0").IsMinimumVersion("3.0"));
             Assert.Throws<ArgumentException>(() => version.IsVersion("3"));
             Assert.Throws<ArgumentException>(() => new ArcGISProConfiguration("Fluss.xml"));
             Assert.Throws<ArgumentException>(() => new FlussArcGISProAddIn("Fluss.zip"));

@@ -156,7 +156,7 @@ namespace Tests.Support
                 new RecentFilesRegistryWriter(path, keys, manager.Elements).Write();
                 using (RegistryKey key = Registry.CurrentUser.OpenSubKey(path))
                 {
-                    Assert.Equal(new object[] { files[0].ToUpperInvariant(), files[2], files[1] }, keys.Select(k => key.GetValue(k)));
+                    Assert.Equal(new object[] { files[0].ToUpperInvariant(), files[2], null }, keys.Select(k => key.GetValue(k)));
                 }
             }
         }

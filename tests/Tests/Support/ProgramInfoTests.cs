@@ -106,12 +106,22 @@ namespace Tests.Support
             {
                 var settings = new RegistrySettings();
                 Assert.Equal("/vorlagen", settings.TemplateDirPath);
-                settings.Read(path, new[] { new RegistryItem("Raster", RegistryValueKind.DWord, 5), new RegistryItem("Titel", RegistryValueKind.String) });
+                settings.Read(path, new[] { new RegistryItem("Raster", RegistryValueKind.DWord, 5), new RegistryItem("Titel", RegistryValueKind.String),
+                    new RegistryItem("Pfade", RegistryValueKind.MultiString), new RegistryItem("Muster", RegistryValueKind.Binary) });
                 Assert.Equal(2, settings.GetItem("Raster"));
                 Assert.Equal("", settings.GetItem("Titel"));
+                Assert.Empty((string[])settings.GetItem("Pfade"));
+                Assert.Empty((byte[])settings.GetItem("Muster"));
                 settings.SetIntegerItemAsBool("Fangen", true);
+                settings.SetItem("Zaehler", 7000000000L);
                 settings.SQLiteDbViewerPath = "/viewer";
                 settings.Write(path);
+                // A key that was never read is created.
+                settings.Write(path + @"\Neu");
+                using (RegistryKey written = Registry.CurrentUser.OpenSubKey(path + @"\Neu"))
+                {
+                    Assert.Equal(RegistryValueKind.QWord, written.GetValueKind("Zaehler"));
+                }
 
                 var again = new RegistrySettings();
                 again.Read(path, new[] { "Fangen", "Titel", "Fehlt" });

@@ -76,11 +76,13 @@ namespace Tests.Support
             {
                 // Lookups by full name, as for references: the .exe before the .dll; resources in
                 // their culture's folder only.
+                Assert.NotNull(Assembly.Load(name).GetType("AusExe"));
                 Assert.NotNull(Assembly.Load(name + Identity("neutral")).GetType("AusExe"));
                 Assert.NotNull(Assembly.Load(name + ".resources" + Identity("de")).GetType("Texte"));
                 Assert.Throws<FileNotFoundException>(() => Assembly.Load(name + ".resources" + Identity("neutral")));
 
                 Assert.NotNull(context.LoadAssembly(name + ".dll").GetType("AusDll"));
+                Assert.Same(context.LoadAssembly(name + ".dll"), context.LoadAssembly(name + ".dll"));
                 Assert.Null(context.LoadAssembly("Fehlt.dll"));
                 Assert.Null(context.LoadAssembly("Kaputt.dll"));
             }

@@ -66,7 +66,7 @@ namespace Tests.Ui
         {
             using (var form = new Form())
             {
-                var planes = new NumericTextBox { NumberClass = NumberClass.IntegersOnly, NumberRange = NumberRange.PositiveOnly, AllowZero = false, OnErrorAction = ErrorAction.Colorize, ValidateUponInput = true };
+                var planes = new NumericTextBox { NumberClass = NumberClass.IntegersOnly, FormatString = "N0", NumberRange = NumberRange.PositiveOnly, AllowZero = false, OnErrorAction = ErrorAction.Colorize, ValidateUponInput = true };
                 var delta = new NumericTextBox { FormatString = "F3", NumberRange = NumberRange.PositiveOnly, Top = 30 };
                 form.Controls.Add(planes);
                 form.Controls.Add(delta);
@@ -87,6 +87,11 @@ namespace Tests.Ui
                 Pump(50);
                 Assert.Equal("0.500", delta.Text);
                 Assert.True(ValidatingTextBox.AreTextBoxesValid(form));
+                planes.Text = "1500";
+                delta.Focus();
+                Pump(50);
+                Assert.Equal(1500.ToString("N0"), planes.Text);
+                Assert.Equal(1500L, planes.GetValue());
                 delta.Text = "-1";
                 Assert.False(ValidatingTextBox.AreTextBoxesValid(form));
             }

@@ -48,7 +48,7 @@ namespace BaseLibrary.Configuration.CAD
 
                 var searchPaths = (string)regKey.GetValue("ACAD");
                 // Empty entries are dropped, so a trailing or doubled ';' adds no blank path.
-                return searchPaths.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+                return (searchPaths ?? String.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             }
         }
 

@@ -43,7 +43,7 @@ namespace BaseLibrary.Configuration.CAD
 
 			foreach (var path in pathsToRemove) {
 				var index = GetPathIndex(paths, path);
-				if (index != -1) {
+				if (index != -1 && !indexList.Contains(index)) {
 					indexList.Add(index);
 				}
 			}

@@ -55,10 +55,11 @@ namespace BaseLibrary.Database.SqlGenerator
             // The enum name becomes the SQL keyword by turning underscores into spaces. For
             // example, LEFT_OUTER_JOIN gives "(A LEFT OUTER JOIN B ON A.x = B.y)". The outer
             // parentheses keep nested joins grouped.
+            // A query operand is a subquery, so it gets parentheses of its own.
             string expr = String.Format("({0} {1} {2} ON {3} {4} {5})",
-                LeftExpression.Evaluate(),
+                LeftExpression is SelectQuery ? "(" + LeftExpression.Evaluate() + ")" : LeftExpression.Evaluate(),
                 joinType.ToString().Replace('_', ' '),
-                RightExpression.Evaluate(),
+                RightExpression is SelectQuery ? "(" + RightExpression.Evaluate() + ")" : RightExpression.Evaluate(),
                 leftColumn,
                 opType == OperatorType.OP_EQUAL ? "=" : "<>", // we dont have to use a lookup-table here, because there are only two operator-types
                 rightColumn);
