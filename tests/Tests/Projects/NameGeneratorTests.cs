@@ -49,7 +49,7 @@ namespace Tests.Projects
         }
 
         [Fact]
-        public void MatchesPrefixPostfixAndDigitCountExactlyAndStartsAtTheStartValue()
+        public void MatchesPrefixPostfixAndAtLeastTheDigitCountAndStartsAtTheStartValue()
         {
             using (Project project = OpenWith("K'003-a", "k'004-A", "K'12-a", "K'0100-a", "K'020-b"))
             {
