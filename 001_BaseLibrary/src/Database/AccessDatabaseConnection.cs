@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-
 namespace BaseLibrary.Database
 {
     /// <summary>
@@ -12,27 +9,11 @@ namespace BaseLibrary.Database
             : base(string.Format(ConnectionStrings.Access, databasePath), databasePath) { }
 
         /// <summary>
-        /// Access keeps an .ldb lock file while the database is open. A missing or deletable lock
-        /// file means not in use; any exception means in use.
+        /// Access keeps an .ldb lock file while the database is open.
         /// </summary>
         internal static bool DatabaseInUse(string dbPath)
         {
-            try
-            {
-                string sLockfile = Path.ChangeExtension(dbPath, ".ldb");
-                if (!File.Exists(sLockfile))
-                {
-                    return false;
-                }
-
-                File.Delete(sLockfile);
-            }
-            catch (Exception)
-            {
-                return true;
-            }
-
-            return false;
+            return LockFileInUse(dbPath, ".ldb");
         }
     }
 }

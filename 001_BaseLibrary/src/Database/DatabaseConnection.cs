@@ -141,6 +141,31 @@ namespace BaseLibrary.Database
             return tableNames;
         }
 
+        /// <summary>
+        /// Tells by its lock file whether a database is open. Deleting the lock file works only
+        /// when no process holds it open: a missing or deletable lock file means not in use, and a
+        /// deletable one is removed as a side effect. Any exception means in use.
+        /// </summary>
+        protected static bool LockFileInUse(string dbPath, string lockFileExtension)
+        {
+            try
+            {
+                string sLockfile = Path.ChangeExtension(dbPath, lockFileExtension);
+                if (!File.Exists(sLockfile))
+                {
+                    return false;
+                }
+
+                File.Delete(sLockfile);
+            }
+            catch (Exception)
+            {
+                return true;
+            }
+
+            return false;
+        }
+
         public void Dispose()
         {
             Close();

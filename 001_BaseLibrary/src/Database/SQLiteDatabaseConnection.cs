@@ -193,22 +193,7 @@ namespace BaseLibrary.Database
         /// </summary>
         internal static bool DatabaseInUse(string dbPath)
         {
-            try
-            {
-                string sLockfile = Path.ChangeExtension(dbPath, ".ldbs");
-                if (!File.Exists(sLockfile))
-                {
-                    return false;
-                }
-
-                File.Delete(sLockfile);
-            }
-            catch (Exception)
-            {
-                return true;
-            }
-
-            return false;
+            return LockFileInUse(dbPath, ".ldbs");
         }
 
         public void AttachDatabase(string dbPath, string aliasName)
