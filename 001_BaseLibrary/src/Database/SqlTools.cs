@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using BaseLibrary.Extensions;
@@ -64,9 +65,9 @@ namespace BaseLibrary.Database
             switch (dbFormat)
             {
                 case DatabaseFormat.ACCESS:
-                    return string.Format("#{0}#", dt.ToString("yyyy-MM-dd HH:mm:ss"));
+                    return string.Format("#{0}#", dt.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
                 case DatabaseFormat.SQLITEV3:
-                    return string.Format("'{0:yyyy-MM-dd HH:mm:ss.fff}'", dt);
+                    return string.Format(CultureInfo.InvariantCulture, "'{0:yyyy-MM-dd HH:mm:ss.fff}'", dt);
                 default:
                     throw new ArgumentOutOfRangeException(string.Format("Unknown database format: {0}", dbFormat));
             }
@@ -309,7 +310,7 @@ namespace BaseLibrary.Database
             }
             int endIndex = -1;
             // A quoted or bracketed name runs to the first closing ']', '"' or '\'', in any mix,
-            // so it may contain spaces; an unquoted name ends at a space or ';'.
+            // so it may contain spaces; an unquoted name ends at whitespace, ';' or a parenthesis.
             if (selectQuery[startIndex].IsIn('[', '"', '\''))
             {
                 char[] delims = { ']', '"', '\'' };
@@ -322,7 +323,7 @@ namespace BaseLibrary.Database
             }
             else
             {
-                char[] delims = {' ', ';'};
+                char[] delims = {' ', ';', '\t', '\r', '\n', '(', ')'};
                 endIndex = startIndex;
                 while (endIndex < selectQuery.Length && !selectQuery[endIndex].IsIn(delims))
                 {

@@ -154,8 +154,9 @@ namespace BaseLibrary.IO
                     File.Delete(targetZipPath);
                 }
                 // Each path is single-quoted, with embedded quotes doubled as PowerShell requires,
-                // e.g. O'Brien becomes 'O''Brien'.
-                string filePathsSt = string.Join(",", filePaths.Select(fp => string.Format("'{0}'", fp.Replace("'", "''"))));
+                // e.g. O'Brien becomes 'O''Brien'. Square brackets are escaped with a backtick, so
+                // -Path does not take them as a wildcard range; a trailing * still matches.
+                string filePathsSt = string.Join(",", filePaths.Select(fp => string.Format("'{0}'", fp.Replace("'", "''").Replace("[", "`[").Replace("]", "`]"))));
                 string command = string.Format("Compress-Archive -Path {0} -Force -DestinationPath '{1}'", filePathsSt, targetZipPath.Replace("'", "''"));
                 Powershell pwsh = new Powershell();
                 pwsh.RunCommand(command);

@@ -13,12 +13,12 @@ namespace BaseLibrary.Misc
         /// If <see cref="ProgramVersion"/> is set, this contains the user defined program version
         /// Otherwise, it will be null.
         /// </summary>
-        private static string userProgramVersion;
+        internal static string userProgramVersion;
 
         /// <summary>
         /// Contains the user-set program display name
         /// </summary>
-        private static string programDisplayName;
+        internal static string programDisplayName;
 
         static ProgramInformation()
         {
@@ -202,10 +202,10 @@ namespace BaseLibrary.Misc
         public ProgramInformationOverride(string newProgramName, string newProgramDisplayName, string newProgramVersion)
         {
             this.oldProgramName = ProgramInformation.ProgramName;
-            this.oldProgramDisplayName = ProgramInformation.ProgramDisplayName;
-            // This captures the effective version, which may come from the registry. Restoring it
-            // therefore pins that value as the user version.
-            this.oldProgramVersion = ProgramInformation.ProgramVersion;
+            // The set values are kept, not the effective ones, so a display name that falls back
+            // to ProgramName and a version read from the registry are still unset after Dispose.
+            this.oldProgramDisplayName = ProgramInformation.programDisplayName;
+            this.oldProgramVersion = ProgramInformation.userProgramVersion;
 
             ProgramInformation.ProgramName = newProgramName;
             // Passing "" clears the display name, so it falls back to the new ProgramName.

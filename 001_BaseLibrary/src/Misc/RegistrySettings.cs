@@ -132,9 +132,7 @@ namespace BaseLibrary.Misc
             // 32-bit ones.
             using (var view = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32))
             {
-                var regKey = view.OpenSubKey(@"Software\Cyviza", true);
-                if (regKey == null)
-                    regKey = view.CreateSubKey(@"Software\Cyviza");
+                using var regKey = view.OpenSubKey(@"Software\Cyviza", true) ?? view.CreateSubKey(@"Software\Cyviza");
 
                 object reg = regKey.GetValue("LisyVorlagenPfad");
                 if (reg != null)
@@ -164,9 +162,7 @@ namespace BaseLibrary.Misc
             // Writes to the same 32-bit view that ReadGlobalSettings reads from.
             using (RegistryKey view = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32))
             {
-                RegistryKey regKey = view.OpenSubKey(@"Software\Cyviza", true);
-                if (regKey == null)
-                    regKey = view.CreateSubKey(@"Software\Cyviza");
+                using RegistryKey regKey = view.OpenSubKey(@"Software\Cyviza", true) ?? view.CreateSubKey(@"Software\Cyviza");
                 regKey.SetValue("LisyVorlagenPfad", TemplateDirPath);
                 regKey.SetValue("SQLiteDbViewerPath", SQLiteDbViewerPath);
 
@@ -195,9 +191,7 @@ namespace BaseLibrary.Misc
             {
                 // The key is opened writable and created when missing, so reading can create an
                 // empty key.
-                RegistryKey regKey = view.OpenSubKey(path, true);
-                if (regKey == null)
-                    regKey = view.CreateSubKey(path);
+                using RegistryKey regKey = view.OpenSubKey(path, true) ?? view.CreateSubKey(path);
 
                 foreach (var item in items)
                 {
@@ -214,9 +208,7 @@ namespace BaseLibrary.Misc
         {
             using (RegistryKey view = RegistryKey.OpenBaseKey(rootNode, RegistryView.Registry32))
             {
-                RegistryKey regKey = view.OpenSubKey(path, true);
-                if (regKey == null)
-                    regKey = view.CreateSubKey(path);
+                using RegistryKey regKey = view.OpenSubKey(path, true) ?? view.CreateSubKey(path);
 
                 // Unlike the string overload, missing values are filled in with their defaults and
                 // persisted immediately.

@@ -37,7 +37,7 @@ namespace BaseLibrary.RecentFiles
                     {
                         // A missing key is created so that a later write can open it; nothing is
                         // read in that case.
-                        hkcu.CreateSubKey(registryPath);
+                        hkcu.CreateSubKey(registryPath)?.Close();
                     }
                     else
                     {

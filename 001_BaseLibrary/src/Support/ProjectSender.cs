@@ -184,7 +184,7 @@ namespace BaseLibrary.Support
                                                         ? ProjectSendMethod.FiletransferManager
                                                         : ProjectSendMethod.Mail;
 
-            ChooseSendProjectMethodDialog chooseSendProjectMethodDialog
+            using ChooseSendProjectMethodDialog chooseSendProjectMethodDialog
                                 = new ChooseSendProjectMethodDialog(zipFileSizeMB, preferredSendMethod);
 
             if (DialogResult.OK != chooseSendProjectMethodDialog.ShowDialog())
@@ -258,7 +258,7 @@ namespace BaseLibrary.Support
         /// </summary>
         private bool ZipFiles(IEnumerable<string> files, string targetZipPath)
         {
-            ProgressDialog zipProgressDialog = new ProgressDialog(SupportResource.ZIP_PROGRESS_TITLE, () =>
+            using ProgressDialog zipProgressDialog = new ProgressDialog(SupportResource.ZIP_PROGRESS_TITLE, () =>
             {
                 ZipUtils zipUtils = new ZipUtils();
                 zipUtils.ZipFiles(files, targetZipPath);
