@@ -287,17 +287,19 @@ namespace BaseLibrary.Dialogs
                     }
                 }
 
-                MessageBox.Show(resourceManager.GetString("BACKUP_SUCCESS"), ProgramInformation.ProgramInfo, MessageBoxButtons.OK, MessageBoxIcon.Information);
-                // This runs on the progress dialog's worker, and a Close() from here is dropped
-                // (Mono) while the progress dialog keeps this one disabled; the result set on
-                // the UI thread ends the dialog once the progress dialog is gone.
+                // This runs on the progress dialog's worker. Mono's forms are not safe across
+                // threads (a message box painted here beside the progress dialog can crash), so the
+                // message is shown on the UI thread. A Close() from here is dropped (Mono) while
+                // the progress dialog keeps this one disabled; the result set on the UI thread
+                // ends the dialog once the progress dialog is gone.
+                Invoke((Action)(() => MessageBox.Show(resourceManager.GetString("BACKUP_SUCCESS"), ProgramInformation.ProgramInfo, MessageBoxButtons.OK, MessageBoxIcon.Information)));
                 BeginInvoke((Action)(() => DialogResult = DialogResult.Cancel));
             }
             catch (Exception ex)
             {
                 // Files already copied stay in targetDir. The dialog stays open so the user can
                 // retry.
-                MessageBox.Show(string.Format(resourceManager.GetString("BACKUP_ERROR"), ex.Message), ProgramInformation.ProgramInfo, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Invoke((Action)(() => MessageBox.Show(string.Format(resourceManager.GetString("BACKUP_ERROR"), ex.Message), ProgramInformation.ProgramInfo, MessageBoxButtons.OK, MessageBoxIcon.Error)));
             }
         }
 
