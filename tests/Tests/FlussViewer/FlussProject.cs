@@ -1,7 +1,7 @@
 using System;
-using System.Data.Common;
 using System.IO;
 using BaseLibrary.Database;
+using Tests.Projects;
 
 namespace Tests
 {
@@ -37,28 +37,16 @@ namespace Tests
                 }
                 for (int step = 1; step <= 3; step++)
                 {
-                    Insert(db, "INSERT INTO zFlu2D_Hydr_ErgebnisZeitschritt VALUES (@p0, @p1, @p2)",
+                    ProjectFiles.Insert(db, "INSERT INTO zFlu2D_Hydr_ErgebnisZeitschritt VALUES (@p0, @p1, @p2)",
                         step, FirstStep.AddMinutes(10 * (step - 1)).ToString("yyyy-MM-dd HH:mm:ss"), 3);
                 }
                 foreach (object[] point in Points)
                 {
-                    Insert(db, "INSERT INTO zFlu2D_Hydr_ErgebnisPktZeitschritt (Zeitschritt, NetzPunktNr, Wasserspiegel, Wassertiefe) " +
+                    ProjectFiles.Insert(db, "INSERT INTO zFlu2D_Hydr_ErgebnisPktZeitschritt (Zeitschritt, NetzPunktNr, Wasserspiegel, Wassertiefe) " +
                         "VALUES (@p0, @p1, @p2, @p3)", point);
                 }
             }
             return path;
-        }
-
-        private static void Insert(DatabaseConnection db, string sql, params object[] values)
-        {
-            using (DbCommand cmd = db.CreateCommand(sql))
-            {
-                for (int i = 0; i < values.Length; i++)
-                {
-                    cmd.Parameters.Add(db.CreateParameter("@p" + i, values[i]));
-                }
-                cmd.ExecuteNonQuery();
-            }
         }
     }
 }

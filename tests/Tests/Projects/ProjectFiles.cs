@@ -1,3 +1,4 @@
+using System.Data.Common;
 using System.IO;
 using BaseLibrary.Database;
 
@@ -20,12 +21,7 @@ namespace Tests.Projects
             using (var db = new SQLiteDatabaseConnection(path))
             {
                 db.Open();
-                using (var cmd = db.CreateCommand("INSERT INTO tabParaProjekt VALUES (@ref, @adr, 'Kanal', 0)"))
-                {
-                    cmd.Parameters.Add(db.CreateParameter("@ref", refDb));
-                    cmd.Parameters.Add(db.CreateParameter("@adr", adrDb));
-                    cmd.ExecuteNonQuery();
-                }
+                Insert(db, "INSERT INTO tabParaProjekt VALUES (@p0, @p1, 'Kanal', 0)", refDb, adrDb);
             }
             return path;
         }
@@ -53,6 +49,19 @@ namespace Tests.Projects
                 }
             }
             return path;
+        }
+
+        /// <summary>Runs one statement whose values are the parameters @p0, @p1, ... in order.</summary>
+        public static void Insert(DatabaseConnection db, string sql, params object[] values)
+        {
+            using (DbCommand cmd = db.CreateCommand(sql))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    cmd.Parameters.Add(db.CreateParameter("@p" + i, values[i]));
+                }
+                cmd.ExecuteNonQuery();
+            }
         }
     }
 }

@@ -7,6 +7,7 @@ using BaseLibrary.Dialogs;
 using BaseLibrary.Misc;
 using BaseLibrary.Support;
 using Microsoft.Win32;
+using Tests.Projects;
 using Xunit;
 using static Tests.Support.SupportFiles;
 
@@ -39,11 +40,7 @@ namespace Tests.Support
             {
                 db.Open();
                 db.ExecuteCommand("CREATE TABLE tabParaProjekt (Referenzdatenbank TEXT, Adressdatenbank TEXT)");
-                using (var cmd = db.CreateCommand("INSERT INTO tabParaProjekt VALUES (@ref, '')"))
-                {
-                    cmd.Parameters.Add(db.CreateParameter("@ref", refDbPath));
-                    cmd.ExecuteNonQuery();
-                }
+                ProjectFiles.Insert(db, "INSERT INTO tabParaProjekt VALUES (@p0, '')", refDbPath);
             }
             return project;
         }

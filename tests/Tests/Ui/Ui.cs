@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using BaseLibrary.Database;
 using BaseLibrary.GlobalEnums;
 using BaseLibrary.ProjectClasses;
+using Tests.Projects;
 
 namespace Tests.Ui
 {
@@ -31,9 +32,9 @@ namespace Tests.Ui
         {
             string project = Path.Combine(dir, "Net.rdbs");
             string refDb = Path.Combine(dir, "NetRef.mdbs"), adrDb = Path.Combine(dir, "NetAdr.mdbs");
-            Execute(refDb, "CREATE TABLE tabAllgemein (Nr INTEGER)");
-            Execute(adrDb, "CREATE TABLE tabAdressen (Nr INTEGER)");
-            Execute(project,
+            ProjectFiles.Create(refDb, "CREATE TABLE tabAllgemein (Nr INTEGER)");
+            ProjectFiles.Create(adrDb, "CREATE TABLE tabAdressen (Nr INTEGER)");
+            ProjectFiles.Create(project,
                 "CREATE TABLE tabParaProjekt (Referenzdatenbank TEXT, Adressdatenbank TEXT)",
                 "CREATE TABLE tabWVParaProjekt (Projektbez TEXT)",
                 "INSERT INTO tabWVParaProjekt VALUES ('Netz')",
@@ -43,13 +44,7 @@ namespace Tests.Ui
             using (var db = new SQLiteDatabaseConnection(project))
             {
                 db.Open();
-                using (var cmd = db.CreateCommand("INSERT INTO tabParaProjekt VALUES (@ref, @adr); INSERT INTO tabParaHydraulik VALUES (@area)"))
-                {
-                    cmd.Parameters.Add(db.CreateParameter("@ref", refDb));
-                    cmd.Parameters.Add(db.CreateParameter("@adr", adrDb));
-                    cmd.Parameters.Add(db.CreateParameter("@area", lastArea));
-                    cmd.ExecuteNonQuery();
-                }
+                ProjectFiles.Insert(db, "INSERT INTO tabParaProjekt VALUES (@p0, @p1); INSERT INTO tabParaHydraulik VALUES (@p2)", refDb, adrDb, lastArea);
             }
             return project;
         }
@@ -58,18 +53,6 @@ namespace Tests.Ui
         public static Project Open(string project)
         {
             return new SQLiteProjectManager().OpenProjectUnsafe<WaterProjectSettings>(project, LisyProjectType.Water, DependencyDatabases.ReferenceAndAddressDatabase);
-        }
-
-        private static void Execute(string path, params string[] statements)
-        {
-            using (var db = new SQLiteDatabaseConnection(path))
-            {
-                db.Open();
-                foreach (string sql in statements)
-                {
-                    db.ExecuteCommand(sql);
-                }
-            }
         }
     }
 }
