@@ -18,8 +18,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-using DrawingColor = System.Drawing.Color;
-
 namespace FlussViewer
 {
     internal partial class Main : Form
@@ -98,12 +96,12 @@ namespace FlussViewer
                     // used, as the start folder, and the file is not opened. Any exception leaves
                     // the start folder empty.
                     string[] projs = { "Projektliste_1", "Projektliste_2", "Projektliste_3", "Projektliste_4", "Projektliste_5" };
-                    string regTemp = "Software\\Cyviza\\Fluss";
-                    RegistrySettings mRegSettings = new RegistrySettings();
-                    mRegSettings.Read(regTemp, projs);
+                    string registryPath = "Software\\Cyviza\\Fluss";
+                    RegistrySettings registrySettings = new RegistrySettings();
+                    registrySettings.Read(registryPath, projs);
                     foreach (string proj in projs)
                     {
-                        var projectFile = SafeCast.ToString(mRegSettings.GetItem(proj));
+                        var projectFile = SafeCast.ToString(registrySettings.GetItem(proj));
                         // Try next project in list if the first doesn't exist
                         if (File.Exists(projectFile))
                         {
@@ -498,10 +496,10 @@ namespace FlussViewer
         {
             if (GetSelectedColorInterpolationModel() == ColorInterpolationModel.RGB)
             {
-                buttonStartColor.BackColor = DrawingColor.DeepSkyBlue;
-                buttonEndColor.BackColor = DrawingColor.DarkBlue;
-                buttonFlowArrowsColor.BackColor = DrawingColor.DarkOrange;
-                buttonBackgroundColor.BackColor = DrawingColor.FromArgb(10, 10, 10);
+                buttonStartColor.BackColor = Color.DeepSkyBlue;
+                buttonEndColor.BackColor = Color.DarkBlue;
+                buttonFlowArrowsColor.BackColor = Color.DarkOrange;
+                buttonBackgroundColor.BackColor = Color.FromArgb(10, 10, 10);
             }
             else
             {
@@ -680,10 +678,10 @@ namespace FlussViewer
             CalculationValue calcValue = (CalculationValue)comboBoxCalcValue.SelectedItem;
             CalculationTimeStep startCalcTimeStep = (CalculationTimeStep)comboBoxTimeStepStart.SelectedItem;
             CalculationTimeStep endCalcTimeStep = (CalculationTimeStep)comboBoxTimeStepEnd.SelectedItem;
-            DrawingColor colorStart = buttonStartColor.BackColor;
-            DrawingColor colorEnd = buttonEndColor.BackColor;
-            DrawingColor colorFlowArrows = buttonFlowArrowsColor.BackColor;
-            DrawingColor colorBackground = buttonBackgroundColor.BackColor;
+            Color colorStart = buttonStartColor.BackColor;
+            Color colorEnd = buttonEndColor.BackColor;
+            Color colorFlowArrows = buttonFlowArrowsColor.BackColor;
+            Color colorBackground = buttonBackgroundColor.BackColor;
 
             // Number format info
             NumberFormatInfo nfi = new NumberFormatInfo();
@@ -694,7 +692,7 @@ namespace FlussViewer
             // Helper functions to convert numeric values to string in a locale-independent manner
             Func<float, string> F3 = f => string.Format(nfi, "{0:F3}", f);
             // Example: Color (10, 10, 10) gives "10 10 10". Alpha is not written.
-            Func<DrawingColor, string> color2str = c => string.Format("{0} {1} {2}", c.R, c.G, c.B);
+            Func<Color, string> color2str = c => string.Format("{0} {1} {2}", c.R, c.G, c.B);
 
             // Settings
             Dictionary<string, object> settings = new Dictionary<string, object>();
@@ -855,19 +853,19 @@ namespace FlussViewer
                 }
                 if (settings.ContainsKey("ColorStart"))
                 {
-                    buttonStartColor.BackColor = (DrawingColor)settings["ColorStart"];
+                    buttonStartColor.BackColor = (Color)settings["ColorStart"];
                 }
                 if (settings.ContainsKey("ColorEnd"))
                 {
-                    buttonEndColor.BackColor = (DrawingColor)settings["ColorEnd"];
+                    buttonEndColor.BackColor = (Color)settings["ColorEnd"];
                 }
                 if (settings.ContainsKey("ColorFlowArrows"))
                 {
-                    buttonFlowArrowsColor.BackColor = (DrawingColor)settings["ColorFlowArrows"];
+                    buttonFlowArrowsColor.BackColor = (Color)settings["ColorFlowArrows"];
                 }
                 if (settings.ContainsKey("ColorBackground"))
                 {
-                    buttonBackgroundColor.BackColor = (DrawingColor)settings["ColorBackground"];
+                    buttonBackgroundColor.BackColor = (Color)settings["ColorBackground"];
                 }
                 if (settings.ContainsKey("Transparency"))
                 {
@@ -993,7 +991,7 @@ namespace FlussViewer
                                 // A component above 255 makes FromArgb throw, and an overlong
                                 // digit run makes int.Parse throw; either case discards the whole
                                 // file through the catch below.
-                                settings[key] = DrawingColor.FromArgb(r, g, b);
+                                settings[key] = Color.FromArgb(r, g, b);
                             }
                             else if (regFloat.Match(val).Success)
                             {
