@@ -1,5 +1,5 @@
 using BaseLibrary.Database;
-using BaseLibrary.DataStructures.Tuple;
+using System;
 
 namespace BaseLibrary.ProjectClasses
 {
@@ -14,7 +14,7 @@ namespace BaseLibrary.ProjectClasses
         /// <summary>
         /// Item1 = Projektname 1, / Item2 = Projekt Nr / Projektname 2
         /// </summary>
-        public virtual Tuple_<string, string> ProjectName { get; set; }
+        public virtual Tuple<string, string> ProjectName { get; set; }
 
         public virtual bool PrintProjectFileName { get; set; }
 
@@ -31,21 +31,21 @@ namespace BaseLibrary.ProjectClasses
         /// newline, text longer than 50 characters is cut: a 60-character name gives the first 50
         /// and the last 10. Only the first two newline parts are kept.
         /// </summary>
-        protected Tuple_<string, string> ParseProjectName(string rawProjectName)
+        protected Tuple<string, string> ParseProjectName(string rawProjectName)
         {
-            if (rawProjectName == "\n") return new Tuple_<string, string>("", "");
+            if (rawProjectName == "\n") return new Tuple<string, string>("", "");
 
             if (rawProjectName.IndexOf('\n') != -1)
             {
                 string[] split = rawProjectName.Split('\n');
-                return new Tuple_<string, string>(split[0].Trim(), split[1].Trim());
+                return new Tuple<string, string>(split[0].Trim(), split[1].Trim());
             }
             if (rawProjectName.Length > 50)
             {
-                return new Tuple_<string, string>(rawProjectName.Substring(0, 50), rawProjectName.Substring(50));
+                return new Tuple<string, string>(rawProjectName.Substring(0, 50), rawProjectName.Substring(50));
             }
 
-            return new Tuple_<string, string>(rawProjectName, "");
+            return new Tuple<string, string>(rawProjectName, "");
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using BaseLibrary.DataStructures.Tuple;
 using System.Resources;
 using System.Reflection;
 
@@ -29,14 +28,14 @@ namespace BaseLibrary.Resources
         }
 
         private ResourceManager defaultResourceManager;
-        private HashSet<Tuple_<string, Assembly>> resourceSet;
+        private HashSet<Tuple<string, Assembly>> resourceSet;
         private Dictionary<string, ResourceManager> aliasDict;
 
         #region Constructors
 
         private GlobalResourceManager()
         {
-            resourceSet = new HashSet<Tuple_<string, Assembly>>();
+            resourceSet = new HashSet<Tuple<string, Assembly>>();
             aliasDict = new Dictionary<string, ResourceManager>();
         }
 
@@ -56,7 +55,7 @@ namespace BaseLibrary.Resources
                 throw new Exception("Alias already in use");
             }
 
-            Tuple_<string, Assembly> tuple = Tuple_.Create(resourcePath, assembly);
+            Tuple<string, Assembly> tuple = Tuple.Create(resourcePath, assembly);
 
             // Opening an already known path and assembly pair under a new alias is silently
             // ignored, so that alias stays unknown and lookups by it return null.

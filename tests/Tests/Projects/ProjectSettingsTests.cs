@@ -1,5 +1,5 @@
+using System;
 using BaseLibrary.Database;
-using BaseLibrary.DataStructures.Tuple;
 using BaseLibrary.GlobalEnums;
 using BaseLibrary.ProjectClasses;
 using Xunit;
@@ -15,12 +15,12 @@ namespace Tests.Projects
             var manager = new SQLiteProjectManager();
             using (Project project = manager.OpenProjectUnsafe<SewerProjectSettings>(path, LisyProjectType.Sewage, DependencyDatabases.None))
             {
-                project.ProjectSettings.ProjectName = Tuple_.Create("Kanalnetz", "Nr. 7");
+                project.ProjectSettings.ProjectName = Tuple.Create("Kanalnetz", "Nr. 7");
                 project.ProjectSettings.PrintProjectFileName = true;
             }
             using (Project project = manager.OpenProjectUnsafe<SewerProjectSettings>(path, LisyProjectType.Sewage, DependencyDatabases.None))
             {
-                Assert.Equal(Tuple_.Create("Kanalnetz", "Nr. 7"), project.ProjectSettings.ProjectName);
+                Assert.Equal(Tuple.Create("Kanalnetz", "Nr. 7"), project.ProjectSettings.ProjectName);
                 Assert.True(project.ProjectSettings.PrintProjectFileName);
                 Assert.Equal("Kanalnetz\nNr. 7", project.ProjectDb.ExecuteScalar("SELECT Projektbezeichnung FROM tabParaProjekt"));
                 Assert.Equal(" ", project.ProjectDb.ExecuteScalar("SELECT Adressdatenbank FROM tabParaProjekt"));
@@ -46,14 +46,14 @@ namespace Tests.Projects
             {
                 db.Open();
                 string longName = new string('a', 50) + "Teil 2";
-                Assert.Equal(Tuple_.Create(new string('a', 50), "Teil 2"), Read(new SewerProjectSettings(), db, longName).ProjectName);
-                Assert.Equal(Tuple_.Create("", ""), Read(new SewerProjectSettings(), db, "\n").ProjectName);
+                Assert.Equal(Tuple.Create(new string('a', 50), "Teil 2"), Read(new SewerProjectSettings(), db, longName).ProjectName);
+                Assert.Equal(Tuple.Create("", ""), Read(new SewerProjectSettings(), db, "\n").ProjectName);
                 Assert.Equal("\"\"", Read(new SewerProjectSettings(), db, "x").ReferenceDbPath);
 
                 var water = Read(new WaterProjectSettings(), db, " Netz \n Zone 1 \nRest");
-                Assert.Equal(Tuple_.Create("Netz", "Zone 1"), water.ProjectName);
+                Assert.Equal(Tuple.Create("Netz", "Zone 1"), water.ProjectName);
                 Assert.Equal("", water.ReferenceDbPath);
-                water.ProjectName = Tuple_.Create("", "");
+                water.ProjectName = Tuple.Create("", "");
                 water.WriteSettings(db);
                 Assert.Equal("\n", db.ExecuteScalar("SELECT Projektbez FROM tabWVParaProjekt"));
 
