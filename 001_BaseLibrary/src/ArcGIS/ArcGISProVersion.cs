@@ -61,10 +61,10 @@ namespace BaseLibrary.ArcGIS
 		/// </summary>
 		private int[] ParseVersionNumber(string version)
 		{
-			var verNumbers = new int[3] { 0, 0, 0 };
+			var verNumbers = new int[MAJOR_MINOR_PATCH] { 0, 0, 0 };
 			var strVerNumbers = version.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
 			var len = Math.Min(verNumbers.Length, strVerNumbers.Length);
-			if (len < 2) {
+			if (len < MAJOR_MINOR) {
 				throw new ArgumentException(string.Format("Can't parse version: '{0}'", version), "version");
 			}
 			for (var i = 0; i < len; i++) {

@@ -314,7 +314,7 @@ namespace BaseLibrary.CyvizaDb800
                 var opts = new object[] { lisyDbPath, dbPath, refDbPath, adrDbPath, "" };
                 var errorCode = (int)type.InvokeMember("CreateLinkedTablesFromDictionary", BindingFlags.InvokeMethod, null, db800, opts);
 
-                if (errorCode != 0)
+                if (errorCode != CyvizaDb800ReturnCodes.OK)
                 {
                     // The tool's message comes back in the fifth slot, which InvokeMember updates
                     // when that parameter is passed by reference.

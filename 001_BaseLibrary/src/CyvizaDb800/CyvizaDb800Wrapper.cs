@@ -314,7 +314,7 @@ namespace BaseLibrary.CyvizaDb800
             {
                 var opts = new object[] { lisyDbPath, dbPath, refDbPath, adrDbPath, "" };
                 var errorCode = (int)db800Type.InvokeMember("CreateLinkedTablesFromDictionary", BindingFlags.InvokeMethod, null, db800Instance, opts);
-                if (errorCode != 0)
+                if (errorCode != CyvizaDb800ReturnCodes.OK)
                 {
                     // The message is read back from the fifth slot, which InvokeMember updates
                     // when that parameter is passed by reference.

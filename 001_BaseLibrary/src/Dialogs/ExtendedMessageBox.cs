@@ -158,7 +158,7 @@ namespace BaseLibrary.Dialogs
 
             // Estimates wrapped lines from total width; e.g. 700/260 rounds up to 3 rows, giving
             // 10+3*13+10 = 59.
-            double rows = Math.Ceiling((float) textSize.Width/(float) (controlWidth));
+            double rows = Math.Ceiling((float) textSize.Width/controlWidth);
 
             int height = verticalMargin + (int) rows*textSize.Height + verticalMargin;
             return new Size(controlWidth, height);

@@ -22,9 +22,8 @@ namespace BaseLibrary.Misc
 
         static ProgramInformation()
         {
-            string empty = "";
-            ProgramVersion = empty;
-            ProgramName = empty;
+            ProgramVersion = "";
+            ProgramName = "";
             ProgramDisplayName = "";
         }
 

@@ -30,7 +30,7 @@ namespace BaseLibrary.Misc
 
         public static short ToShort(object o)
         {
-            return ToShort(o, (short)0);
+            return ToShort(o, 0);
         }
 
         /// <summary>

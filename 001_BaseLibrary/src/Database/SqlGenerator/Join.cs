@@ -56,15 +56,13 @@ namespace BaseLibrary.Database.SqlGenerator
             // example, LEFT_OUTER_JOIN gives "(A LEFT OUTER JOIN B ON A.x = B.y)". The outer
             // parentheses keep nested joins grouped.
             // A query operand is a subquery, so it gets parentheses of its own.
-            string expr = String.Format("({0} {1} {2} ON {3} {4} {5})",
+            return String.Format("({0} {1} {2} ON {3} {4} {5})",
                 LeftExpression is SelectQuery ? "(" + LeftExpression.Evaluate() + ")" : LeftExpression.Evaluate(),
                 joinType.ToString().Replace('_', ' '),
                 RightExpression is SelectQuery ? "(" + RightExpression.Evaluate() + ")" : RightExpression.Evaluate(),
                 leftColumn,
                 opType == OperatorType.OP_EQUAL ? "=" : "<>", // we dont have to use a lookup-table here, because there are only two operator-types
                 rightColumn);
-
-            return expr;
         }
     }
 }
