@@ -217,14 +217,14 @@ namespace BaseLibrary.Database
 
         public string GetAttachedDatabasePath(string aliasName)
         {
-            using (var query = ExecuteReader("PRAGMA database_list;"))
+            using (var reader = ExecuteReader("PRAGMA database_list;"))
             {
-                while (query.Read())
+                while (reader.Read())
                 {
                     // database_list columns are seq, name and file. The list always includes
                     // "main", so a null aliasName throws on the first row.
-                    string dbAliasName = query.GetString(1);
-                    string filePath = query.GetString(2);
+                    string dbAliasName = reader.GetString(1);
+                    string filePath = reader.GetString(2);
 
                     if (aliasName.Equals(dbAliasName, StringComparison.CurrentCultureIgnoreCase))
                     {

@@ -76,18 +76,18 @@ namespace BaseLibrary.Dialogs
         /// </summary>
         private int NumCheckedListViewItems(ItemCheckEventArgs e)
         {
-            int num = 0;
+            int checkedCount = 0;
             for (int i = 0; i < listViewDrainageAreas.Items.Count; i++)
             {
                 if (i == e.Index)
                 {
-                    if (e.NewValue == CheckState.Checked) { ++num; }
+                    if (e.NewValue == CheckState.Checked) { ++checkedCount; }
                 }
                 else if (listViewDrainageAreas.Items[i].Checked)
-                { ++num; }
+                { ++checkedCount; }
             }
 
-            return num;
+            return checkedCount;
         }
 
 

@@ -46,9 +46,9 @@ namespace BaseLibrary.GuiClasses
         /// </summary>
         public static float ScaleGdiplusFontSize(IntPtr hwnd, float emSize)
         {
-            var dpi1 = GetMonitorDpi(DpiUtils.MonitorFromPoint(new System.Drawing.Point(0, 0), DpiUtils.MONITOR_DEFAULTTOPRIMARY));
-            var dpi2 = GetMonitorDpi(DpiUtils.MonitorFromWindow(hwnd, DpiUtils.MONITOR_DEFAULTTOPRIMARY));
-            return emSize * dpi2 / dpi1;
+            var primaryDpi = GetMonitorDpi(DpiUtils.MonitorFromPoint(new System.Drawing.Point(0, 0), DpiUtils.MONITOR_DEFAULTTOPRIMARY));
+            var windowDpi = GetMonitorDpi(DpiUtils.MonitorFromWindow(hwnd, DpiUtils.MONITOR_DEFAULTTOPRIMARY));
+            return emSize * windowDpi / primaryDpi;
         }
 
         private static int GetMonitorDpi(IntPtr hMonitor)

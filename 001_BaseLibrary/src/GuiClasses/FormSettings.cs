@@ -107,12 +107,12 @@ namespace BaseLibrary.GuiClasses
             result["Location"] = new Point(locationX, locationY);
 
             // Read Size
-            XmlNodeList sizeNodeListList = doc.GetElementsByTagName("Size");
+            XmlNodeList sizeNodeList = doc.GetElementsByTagName("Size");
             int sizeWidth = 300, sizeHeight = 300;
-            if (sizeNodeListList != null && sizeNodeListList.Count > 0)
+            if (sizeNodeList != null && sizeNodeList.Count > 0)
             {
-                var widthNode = sizeNodeListList[0].ChildNodes[0];
-                var heightNode = sizeNodeListList[0].ChildNodes[1];
+                var widthNode = sizeNodeList[0].ChildNodes[0];
+                var heightNode = sizeNodeList[0].ChildNodes[1];
                 int.TryParse(widthNode.InnerText, out sizeWidth);
                 int.TryParse(heightNode.InnerText, out sizeHeight);
             }

@@ -80,9 +80,9 @@ namespace BaseLibrary.GuiClasses
         /// <summary>
         /// Runs the setup action before the child is attached to the MDI parent.
         /// </summary>
-        public virtual void RegisterMdiChild(Form mdiChild, Action<Form> a)
+        public virtual void RegisterMdiChild(Form mdiChild, Action<Form> setupAction)
         {
-            a(mdiChild);
+            setupAction(mdiChild);
 
             RegisterMdiChild(mdiChild);
         }

@@ -80,9 +80,9 @@ namespace BaseLibrary.IO {
             try {
                 var entries = ReadTrackFileEntries(trackFileStream);
 
-                string currentEntry = GetCurrentTrackFileEntry().ToString();
+                string currentEntryStr = GetCurrentTrackFileEntry().ToString();
                 for (int i = 0; i < entries.Count; ++i) {
-                    if (AreEntriesEqual(entries[i], currentEntry)) {
+                    if (AreEntriesEqual(entries[i], currentEntryStr)) {
                         // Only the first match is removed, which is the single line Attach added.
                         entries.RemoveAt(i);
                         break;

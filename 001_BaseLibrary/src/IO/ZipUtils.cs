@@ -95,9 +95,9 @@ namespace BaseLibrary.IO
 
             foreach (string file in Directory.EnumerateFiles(currentDir))
             {
-                string entryName = Path.GetFileName(file);
-                string entryDir = Path.Combine(zipRootDirName, Path.Combine(subDirectory, entryName));
-                AddFileToZipArchive(zip, file, entryDir);
+                string fileName = Path.GetFileName(file);
+                string entryName = Path.Combine(zipRootDirName, Path.Combine(subDirectory, fileName));
+                AddFileToZipArchive(zip, file, entryName);
             }
             foreach (string directory in Directory.EnumerateDirectories(currentDir))
             {

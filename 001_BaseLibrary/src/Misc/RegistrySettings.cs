@@ -214,17 +214,17 @@ namespace BaseLibrary.Misc
                 // persisted immediately.
                 foreach (var item in items)
                 {
-                    object tmp = regKey.GetValue(item.Name);
+                    object value = regKey.GetValue(item.Name);
 
                     // If the value does not exist, then we write the
                     // default value back into the registry
-                    if (tmp == null)
+                    if (value == null)
                     {
                         regKey.SetValue(item.Name, item.DefaultValue, item.ValueKind);
-                        tmp = item.DefaultValue;
+                        value = item.DefaultValue;
                     }
 
-                    propertyBag[item.Name] = tmp;
+                    propertyBag[item.Name] = value;
                 }
 
                 regKey.Close();

@@ -124,16 +124,16 @@ namespace BaseLibrary.Misc
             if (lhs == null || rhs == null)
                 return 0;
 
-            int num = 0;
-            for (int max = Math.Min(lhs.Length, rhs.Length); num < max; ++num)
+            int count = 0;
+            for (int max = Math.Min(lhs.Length, rhs.Length); count < max; ++count)
             {
-                if (lhs[num] != rhs[num])
+                if (lhs[count] != rhs[count])
                 {
                     break;
                 }
             }
 
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -147,16 +147,16 @@ namespace BaseLibrary.Misc
 
             int min = Math.Min(lhs.Length, rhs.Length);
             int max = Math.Max(lhs.Length, rhs.Length);
-            int num = 0;
+            int equalCount = 0;
             for (int i = 0; i < min; ++i)
             {
                 if (lhs[i] == rhs[i])
                 {
-                    ++num;
+                    ++equalCount;
                 }
             }
 
-            return 100.0 * num / max;
+            return 100.0 * equalCount / max;
         }
     }
 }

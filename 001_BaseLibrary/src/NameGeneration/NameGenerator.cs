@@ -124,8 +124,8 @@ namespace BaseLibrary.NameGeneration
             {
                 while (reader.Read())
                 {
-                    string file = reader.SafeToString(column);
-                    Match match = regex.Match(file);
+                    string name = reader.SafeToString(column);
+                    Match match = regex.Match(name);
 
                     if (match.Success)
                     {

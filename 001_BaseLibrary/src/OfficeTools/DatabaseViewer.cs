@@ -103,8 +103,8 @@ namespace BaseLibrary.OfficeTools
         /// </summary>
         private void DatabaseViewerProcess_Exited(object sender, EventArgs e)
         {
-            Process sqliteProcess = (Process)sender;
-            this.activeViewerProcesses.Remove(sqliteProcess);
+            Process process = (Process)sender;
+            this.activeViewerProcesses.Remove(process);
         }
 
         public bool AreDatabaseViewersActive()

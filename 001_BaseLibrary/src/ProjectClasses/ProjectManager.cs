@@ -80,12 +80,12 @@ namespace BaseLibrary.ProjectClasses
 		{
 			// Sewage and Water together need both linked databases, one of them needs only the
 			// reference database, and neither needs none.
-			bool swDesignWater = (projType & GlobalEnums.LisyProjectType.Sewage) == GlobalEnums.LisyProjectType.Sewage;
-			bool swAbwasserWater = (projType & GlobalEnums.LisyProjectType.Water) == GlobalEnums.LisyProjectType.Water;
+			bool isSewage = (projType & GlobalEnums.LisyProjectType.Sewage) == GlobalEnums.LisyProjectType.Sewage;
+			bool isWater = (projType & GlobalEnums.LisyProjectType.Water) == GlobalEnums.LisyProjectType.Water;
 
-			if (swDesignWater && swAbwasserWater)
+			if (isSewage && isWater)
 				return OpenProject<ProjectSettingsType>(projectName, projType, DependencyDatabases.ReferenceAndAddressDatabase, true);
-			else if (swDesignWater || swAbwasserWater)
+			else if (isSewage || isWater)
 				return OpenProject<ProjectSettingsType>(projectName, projType, DependencyDatabases.ReferenceDatabase, true);
 			else
 				return OpenProject<ProjectSettingsType>(projectName, projType, DependencyDatabases.None, true);
@@ -94,12 +94,12 @@ namespace BaseLibrary.ProjectClasses
 		[Obsolete("Use the OpenProjectUnsafe(string projectName, GlobalEnums.LisyProjectType projType, DependencyDatabases dependencyDbs) overload instead")]
 		public Project OpenProjectUnsafe<ProjectSettingsType>(string projectName, GlobalEnums.LisyProjectType projType) where ProjectSettingsType : ProjectSettings, new()
 		{
-			bool swDesignWater = (projType & GlobalEnums.LisyProjectType.Sewage) == GlobalEnums.LisyProjectType.Sewage;
-			bool swAbwasserWater = (projType & GlobalEnums.LisyProjectType.Water) == GlobalEnums.LisyProjectType.Water;
+			bool isSewage = (projType & GlobalEnums.LisyProjectType.Sewage) == GlobalEnums.LisyProjectType.Sewage;
+			bool isWater = (projType & GlobalEnums.LisyProjectType.Water) == GlobalEnums.LisyProjectType.Water;
 
-			if (swDesignWater && swAbwasserWater)
+			if (isSewage && isWater)
 				return OpenProject<ProjectSettingsType>(projectName, projType, DependencyDatabases.ReferenceAndAddressDatabase, false);
-			else if (swDesignWater || swAbwasserWater)
+			else if (isSewage || isWater)
 				return OpenProject<ProjectSettingsType>(projectName, projType, DependencyDatabases.ReferenceDatabase, false);
 			else
 				return OpenProject<ProjectSettingsType>(projectName, projType, DependencyDatabases.None, false);

@@ -64,8 +64,8 @@ namespace BaseLibrary.Configuration.CAD
 					// Software\Autodesk\AutoCAD\R22.0. A missing key, a missing CurVer value or an
 					// Unknown version all end in the wrapped exception below.
 					var registryKeyPath = string.Format(@"Software\Autodesk\AutoCAD\R{0}", GetReleaseNumber());
-					using (var acadProductId = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registryKeyPath, false)) {
-						var curVer = (string)acadProductId.GetValue("CurVer");
+					using (var releaseKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(registryKeyPath, false)) {
+						var curVer = (string)releaseKey.GetValue("CurVer");
 
 						// Example: "ACAD-3001:407"
 						var dashIndex = curVer.IndexOf("-");
