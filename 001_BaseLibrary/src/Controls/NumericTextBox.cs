@@ -14,6 +14,12 @@ namespace BaseLibrary.Controls
         private double minValue;
         private NumberRange numRange;
 
+        /// <summary>
+        /// How integer text is read, by validation, by reformatting on leave and by GetValueIntegral
+        /// alike: an optional sign and group separators, no fraction.
+        /// </summary>
+        private const NumberStyles IntegerStyle = NumberStyles.Integer | NumberStyles.AllowThousands;
+
 
         /// <summary>
         ///     Gets or sets the number class.
@@ -212,7 +218,7 @@ namespace BaseLibrary.Controls
         /// <returns>The current value as an intergral number.</returns>
         public long GetValueIntegral()
         {
-            return long.Parse(Text, NumberStyles.Integer | NumberStyles.AllowThousands);
+            return long.Parse(Text, IntegerStyle);
         }
 
         /// <summary>
@@ -263,7 +269,7 @@ namespace BaseLibrary.Controls
             else if (NumberClass == NumberClass.IntegersOnly)
             {
                 Int64 val = 0;
-                success = Int64.TryParse(Text, NumberStyles.Integer | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out val);
+                success = Int64.TryParse(Text, IntegerStyle, CultureInfo.CurrentCulture, out val);
                 str = string.Format(formatString, val);
             }
 
@@ -356,7 +362,7 @@ namespace BaseLibrary.Controls
                 long tmp = 0;
                 // Group separators are admitted as for doubles, but any fraction is rejected, so
                 // "3.0" is invalid even though it is whole.
-                if (!long.TryParse(str, NumberStyles.Integer | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out tmp))
+                if (!long.TryParse(str, IntegerStyle, CultureInfo.CurrentCulture, out tmp))
                 {
                     return false;
                 }
